@@ -1,0 +1,19 @@
+using Priravex.Interface;
+using Xamarin.Forms;
+
+namespace Priravex.Droid.StatusBar
+{
+    /// <summary>
+    /// Both members are empty on Android, so IStatusBar calls have no effect here.
+    /// </summary>
+    public class StatusBarImplementation : IStatusBar
+    {
+        public void HideStatusBar(bool animate)
+        {
+        }
+
+        public void ShowStatusBar(bool animate)
+        {
+        }
+    }
+}
