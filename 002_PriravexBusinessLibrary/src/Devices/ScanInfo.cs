@@ -1,4 +1,3 @@
-using NativeAssemblies;
 using System;
 
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Priravex.BusinessLibrary.Utils;
 using System.Xml.Serialization;
 using Priravex.BusinessLibrary.Devices;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Priravex.BusinessLibrary.Core;
 using Priravex.BusinessLibrary.Devices;
 using Xamarin.Forms;
 using Device = Priravex.BusinessLibrary.Devices.Device;

@@ -6,13 +6,13 @@ namespace Priravex.BusinessLibrary.Animation.Meta
 {
 	public class Effect
 	{
-		[XmlAttribute(AttributeName = "id", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "id")]
 		public string Id {get; set;}
-		[XmlAttribute(AttributeName = "name", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "name")]
 		public string Name {get; set;}
-		[XmlAttribute(AttributeName = "v2", Type = typeof(bool))]
+		[XmlAttribute(AttributeName = "v2")]
 		public bool V2 {get;set;}
-		[XmlAttribute(AttributeName = "version", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "version")]
 		public int Version {get;set;}   
 			
 		/// <summary>

@@ -9,18 +9,18 @@ namespace Priravex.BusinessLibrary.Animation.Meta
 	/// </summary>
 	public class Parameter
 	{        
-		[XmlAttribute(AttributeName = "id", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "id")]
 		public int Id { get; set; }
-		[XmlAttribute(AttributeName = "name", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "name")]
 		public string Name { get; set; }
-		[XmlAttribute(AttributeName = "type", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "type")]
 		public string Type { get; set; }
-		[XmlAttribute(AttributeName = "default", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "default")]
 		public string Default { get; set; }
 		/// <summary>
 		/// A missing version attribute leaves 0.
 		/// </summary>
-		[XmlAttribute(AttributeName = "version", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "version")]
 		public int Version { get; set; }
 	}
 }

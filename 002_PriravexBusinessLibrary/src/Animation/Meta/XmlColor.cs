@@ -9,19 +9,19 @@ namespace Priravex.BusinessLibrary.Animation.Meta
 	/// </summary>
 	public class XmlColor
 	{
-		[XmlAttribute(AttributeName = "index", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "index")]
 		public int Index { get; set; }
 
-		[XmlAttribute(AttributeName = "name", Type = typeof(string))]
+		[XmlAttribute(AttributeName = "name")]
 		public string Name { get; set; }
 
-		[XmlAttribute(AttributeName = "r", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "r")]
 		public int R { get; set; }
 
-		[XmlAttribute(AttributeName = "g", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "g")]
 		public int G { get; set; }
 
-		[XmlAttribute(AttributeName = "b", Type = typeof(int))]
+		[XmlAttribute(AttributeName = "b")]
 		public int B { get; set; }
 	}
 }

@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 
 
-using Priravex.BusinessLibrary.Core;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Devices;
 
