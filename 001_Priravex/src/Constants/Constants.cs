@@ -1,4 +1,3 @@
-using Priravex.BusinessLibrary.HA.Factory;
 using Xamarin.Forms;
 
 namespace Priravex.Constants

@@ -25,7 +25,7 @@ namespace Priravex.Control
         /// </summary>
         public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create("CornerRadius", typeof(double), typeof(RoundedBox), 0.0, BindingMode.OneWay);
 
-        public double CornerRadius
+        public new double CornerRadius
         {
             get
             {

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Priravex.ViewModel;
-using Priravex.BusinessLibrary.Configuration;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Devices;
 using Priravex.Tools;

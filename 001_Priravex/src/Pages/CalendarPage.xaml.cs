@@ -51,7 +51,7 @@ namespace Priravex.Pages
 					// at once.
 					_device.PowerState = 1;
 
-					MeshHelper.SetPowerMode (_device.DeviceId, PowerMode.On);
+					MeshHelper.SetPowerMode (_device.DeviceId, PowerMode.ON);
 				}
             }
         }

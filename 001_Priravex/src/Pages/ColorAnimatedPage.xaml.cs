@@ -189,7 +189,7 @@ namespace Priravex.Pages
 					// The device model is updated before the send, and the result of SendEffect is
 					// not checked, so the local state changes even if sending fails.
 					this.device.CurrentFX = selectedFX;
-					bool state = MeshHelper.SendEffect(device.DeviceId, selectedFX);
+					MeshHelper.SendEffect(device.DeviceId, selectedFX);
 					LEDViewModel.GetInstance.ShowAnimIcon (device.DeviceId);
 					GroupManagerViewModel.Instance.ShowAnimIcon (device.DeviceId);
 					break;
@@ -203,30 +203,30 @@ namespace Priravex.Pages
 			// GetPowered decides which checks apply; in both branches a PowerState of 0x01 is
 			// handled together with the Off value.
 			if (this.device.GetPowered ()) {
-				if (this.device.PowerState == 0x01 || this.device.PowerState == (byte)PowerModes.Off) {
-					MeshHelper.SetPowerMode (this.device.DeviceId, (PowerMode)PowerModes.Off);
-						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)PowerModes.Off);
-					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)PowerModes.Off);
+				if (this.device.PowerState == 0x01 || this.device.PowerState == (byte)PowerMode.OFF) {
+					MeshHelper.SetPowerMode (this.device.DeviceId, (PowerMode)PowerMode.OFF);
+						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)PowerMode.OFF);
+					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)PowerMode.OFF);
 					// The local power state is stored after the command and the view updates so
 					// the next tap reads the new state.
-					this.device.PowerState = (byte)PowerModes.Off;
+					this.device.PowerState = (byte)PowerMode.OFF;
 				} else {
-					MeshHelper.SetPowerMode (this.device.DeviceId, (PowerMode)PowerModes.On);
-						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)PowerModes.On);
-					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)PowerModes.On);
-					this.device.PowerState = (byte)PowerModes.On;
+					MeshHelper.SetPowerMode (this.device.DeviceId, (PowerMode)PowerMode.ON);
+						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)PowerMode.ON);
+					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)PowerMode.ON);
+					this.device.PowerState = (byte)PowerMode.ON;
 				}
 			} else {
-				if (this.device.PowerState == (byte)PowerModes.Off || this.device.PowerState == 0x01) {
-					MeshHelper.SetPowerMode (this.device.DeviceId, Priravex.BusinessLibrary.Mesh.PowerMode.On);
-					LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.On);
-					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.On);
-					this.device.PowerState = (byte)Priravex.BusinessLibrary.Mesh.PowerMode.On;
+				if (this.device.PowerState == (byte)PowerMode.OFF || this.device.PowerState == 0x01) {
+					MeshHelper.SetPowerMode (this.device.DeviceId, Priravex.BusinessLibrary.Mesh.PowerMode.ON);
+					LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.ON);
+					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.ON);
+					this.device.PowerState = (byte)Priravex.BusinessLibrary.Mesh.PowerMode.ON;
 				} else {
-					MeshHelper.SetPowerMode (this.device.DeviceId, Priravex.BusinessLibrary.Mesh.PowerMode.Off);
-						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.Off);
-					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.Off);
-					this.device.PowerState = (byte)Priravex.BusinessLibrary.Mesh.PowerMode.Off;
+					MeshHelper.SetPowerMode (this.device.DeviceId, Priravex.BusinessLibrary.Mesh.PowerMode.OFF);
+						LEDViewModel.GetInstance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.OFF);
+					GroupManagerViewModel.Instance.ShowPowerState (device.DeviceId, (byte)Priravex.BusinessLibrary.Mesh.PowerMode.OFF);
+					this.device.PowerState = (byte)Priravex.BusinessLibrary.Mesh.PowerMode.OFF;
 				}
 			}
 

@@ -203,7 +203,7 @@ namespace Priravex.Pages
             MeshHelper.SendColorX1(_device.DeviceId, (byte)(rbCustomColor.Color.R * 255), (byte)(rbCustomColor.Color.G * 255), (byte)(rbCustomColor.Color.B * 255));
             // This handler updates the LED and special-days views. Unlike the button handlers, it
             // does not update the group manager or show the colour icon.
-            _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SINGLECOLOR, rbCustomColor.Color);
+            _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, rbCustomColor.Color);
             LEDViewModel.GetInstance.UpdateDeviceColor(_device, rbCustomColor.Color);
             SpecialDaysCalendarViewModel.GetInstance.UpdateDeviceColor(_device, rbCustomColor.Color);
 
@@ -219,7 +219,7 @@ namespace Priravex.Pages
             var page = (ColorFixeViewModel)BindingContext;
             clearSelection();
 
-            if (_device.CurrentFX.CurrentEffect == BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR)
+            if (_device.CurrentFX.CurrentEffect == (byte)BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR)
             {
                 // For FIXEDCOLOR, Param_2 holds the preset index: 0 red, 1 green, 2 blue, 3
                 // yellow, 4 light blue, 5 purple, 6 white. Any other value leaves every swatch at
@@ -302,10 +302,10 @@ namespace Priravex.Pages
             // device's current effect, which is left unchanged.
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Red));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.RED));
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
@@ -314,9 +314,9 @@ namespace Priravex.Pages
                 // set, and then the other screens are updated. setSelection must run after
                 // CurrentFX is assigned, or it highlights the previous colour.
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.Red);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.RED);
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Red);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.RED);
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Red));
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Red));
@@ -331,18 +331,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Green));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.GREEN));
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.Green);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.GREEN);
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Green);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.GREEN);
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Green));
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Green));
@@ -357,18 +357,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Blue));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.BLUE));
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.Blue);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.BLUE);
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Blue);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.BLUE);
 #pragma warning restore CS0618 // 型またはメンバーが旧型式です
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Blue));
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Blue));
@@ -383,18 +383,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型またはメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Yellow));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.YELLOW));
 #pragma warning restore CS0618 // 型が旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.Yellow);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.YELLOW);
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Yellow);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.YELLOW);
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
 
                     // X1 devices display yellow with a different preset hex. This must match the
@@ -423,18 +423,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.LightBlue));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.LIGHT_BLUE));
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.LightBlue);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.LIGHT_BLUE);
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.LightBlue);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.LIGHT_BLUE);
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.LightBlue));
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.LightBlue));
@@ -449,18 +449,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Purple));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.PURPLE));
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.Purple);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.PURPLE);
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.Purple);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.PURPLE);
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Purple));
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, Color.FromHex(ColorPreset.Purple));
@@ -475,18 +475,18 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.White));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.WHITE));
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
-                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.White);
+                    MeshHelper.SendBasicColor(_device.DeviceId, BasicColor.WHITE);
 #pragma warning disable CS0618 // 型又はメンバーが旧型式です
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.FIXEDCOLOR, BasicColor.White);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SIMPLE_COLOR, BasicColor.WHITE);
 #pragma warning restore CS0618 // 型又はメンバーが旧型式です
 
                     // X1 devices display white with a different preset hex. This must match the
@@ -514,11 +514,11 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
                     // Pink has no BasicColor index, so it is stored as a SINGLECOLOR effect with
                     // RGB values. setSelection then recognises it by comparing those values.
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SINGLECOLOR, rbPink.Color));
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, rbPink.Color));
                     setSelection();
                     Navigation.PopAsync();
                     break;
@@ -527,7 +527,7 @@ namespace Priravex.Pages
                     // the constructor hides them for devices without X1 support.
                     MeshHelper.SendColorX1(_device.DeviceId, (byte)(rbPink.Color.R * 255), (byte)(rbPink.Color.G * 255), (byte)(rbPink.Color.B * 255));
 
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SINGLECOLOR, rbPink.Color);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, rbPink.Color);
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, rbPink.Color);
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, rbPink.Color);
 
@@ -542,16 +542,16 @@ namespace Priravex.Pages
         {
             switch (TimedEffectsService.Instance.TimedEffectMode)
             {
-                case TimedEffectMode.Movie:
-                case TimedEffectMode.Translation:
-                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SINGLECOLOR, rbCustomColor.Color));
+                case TimedEffectMode.SpecialDay:
+                case TimedEffectMode.WeeklySchedule:
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, rbCustomColor.Color));
                     setSelection();
                     Navigation.PopAsync();
                     break;
                 default:
                     MeshHelper.SendColorX1(_device.DeviceId, (byte)(rbCustomColor.Color.R * 255), (byte)(rbCustomColor.Color.G * 255), (byte)(rbCustomColor.Color.B * 255));
 
-                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.SINGLECOLOR, rbCustomColor.Color);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, rbCustomColor.Color);
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, rbCustomColor.Color);
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, rbCustomColor.Color);
 
@@ -575,7 +575,7 @@ namespace Priravex.Pages
             {
                 if (_device.PowerState == 1 || _device.PowerState == 0)
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.Off);
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.OFF);
                     LEDViewModel.GetInstance.ShowPowerState(_device.DeviceId, 0);
                     GroupManagerViewModel.Instance.ShowPowerState(_device.DeviceId, 0);
                     // The local state is written only after the command and both views have been
@@ -584,7 +584,7 @@ namespace Priravex.Pages
                 }
                 else
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.SoftOn);
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.TMP_OFF);
                     LEDViewModel.GetInstance.ShowPowerState(_device.DeviceId, 4);
                     GroupManagerViewModel.Instance.ShowPowerState(_device.DeviceId, 4);
                     _device.PowerState = 4;
@@ -594,14 +594,14 @@ namespace Priravex.Pages
             {
                 if (_device.PowerState == 0 || _device.PowerState == 1)
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.Standby);
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.ON);
                     LEDViewModel.GetInstance.ShowPowerState(_device.DeviceId, 1);
                     GroupManagerViewModel.Instance.ShowPowerState(_device.DeviceId, 1);
                     _device.PowerState = 1;
                 }
                 else
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.StandardOn);
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.TMP_ON);
                     LEDViewModel.GetInstance.ShowPowerState(_device.DeviceId, 3);
                     GroupManagerViewModel.Instance.ShowPowerState(_device.DeviceId, 3);
                     _device.PowerState = 3;

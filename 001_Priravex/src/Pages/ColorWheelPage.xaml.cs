@@ -61,9 +61,9 @@ namespace Priravex.Pages {
         public void btnValidate_Clicked(object sender, System.EventArgs args) {
             ((ColorFixePage) ((ColorPage) Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]).Children[0]).currentCustomColor = selectedColor;
             switch(TimedEffectsService.Instance.TimedEffectMode) {
-                case TimedEffectMode.Group :
-                case TimedEffectMode.Selection :
-                    TimedEffectsService.Instance.SetTimedEffect(Effect.GetEffect(Effect.Type.StaticColor, selectedColor));
+                case TimedEffectMode.SpecialDay :
+                case TimedEffectMode.WeeklySchedule :
+                    TimedEffectsService.Instance.SetTimedEffect(BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, selectedColor));
                     // In effect-scheduling modes the ColorPage is popped too, so the user goes
                     // back two levels; this must run before removing this page, while the index
                     // still points at the ColorPage.
@@ -73,7 +73,7 @@ namespace Priravex.Pages {
                     // Otherwise the colour goes straight to the device, and both view models are
                     // refreshed so the list and group screens show it.
                     MeshHelper.SendColorX1(_device.DeviceId, (byte)(selectedColor.R * 255), (byte)(selectedColor.G * 255), (byte)(selectedColor.B * 255));
-                    _device.CurrentFX = Effect.GetEffect(Effect.Type.StaticColor, selectedColor);
+                    _device.CurrentFX = BusinessLibrary.Devices.Effect.GetEffect(BusinessLibrary.Devices.Effect.Type.RGB_COLOR, selectedColor);
                     LEDViewModel.GetInstance.UpdateDeviceColor(_device, selectedColor);
                     GroupManagerViewModel.Instance.UpdateDeviceColor(_device, selectedColor);
                     LEDViewModel.GetInstance.ShowColorIcon(_device.DeviceId);

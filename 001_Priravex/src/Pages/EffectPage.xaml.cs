@@ -69,22 +69,22 @@ namespace Priravex.Pages
                                         {
                                                 case 0:
                                                         currentEffect.Param_1.Name = parameter.Name;
-                                                        currentEffect.Param_1.TypeEffect = EffectParam.Type.Unknown;
+                                                        currentEffect.Param_1.TypeEffect = EffectParam.Type.NONE;
                                                         currentEffect.Param_1.Value = byte.Parse(parameter.Default, System.Globalization.NumberStyles.HexNumber);
                                                         break;
                                                 case 1:
                                                         currentEffect.Param_2.Name = parameter.Name;
-                                                        currentEffect.Param_2.TypeEffect = EffectParam.Type.Unknown;
+                                                        currentEffect.Param_2.TypeEffect = EffectParam.Type.NONE;
                                                         currentEffect.Param_2.Value = byte.Parse(parameter.Default, System.Globalization.NumberStyles.HexNumber);
                                                         break;
                                                 case 2:
                                                         currentEffect.Param_3.Name = parameter.Name;
-                                                        currentEffect.Param_3.TypeEffect = EffectParam.Type.Unknown;
+                                                        currentEffect.Param_3.TypeEffect = EffectParam.Type.NONE;
                                                         currentEffect.Param_3.Value = byte.Parse(parameter.Default, System.Globalization.NumberStyles.HexNumber);
                                                         break;
                                                 case 3:
                                                         currentEffect.Param_4.Name = parameter.Name;
-                                                        currentEffect.Param_4.TypeEffect = EffectParam.Type.Unknown;
+                                                        currentEffect.Param_4.TypeEffect = EffectParam.Type.NONE;
                                                         currentEffect.Param_4.Value = byte.Parse(parameter.Default, System.Globalization.NumberStyles.HexNumber);
                                                         break;
                                         }
@@ -215,7 +215,7 @@ namespace Priravex.Pages
                         {
                                 case 0:
                                         currentEffect.Param_1.Name = parameter.Name;
-                                        currentEffect.Param_1.TypeEffect = EffectParam.Type.Byte;
+                                        currentEffect.Param_1.TypeEffect = EffectParam.Type.TIME;
                                         slider.ValueChanged += (sender, args) =>
                                         {
                                                 // Convert.ToByte rounds the slider's double, for
@@ -226,7 +226,7 @@ namespace Priravex.Pages
                                         break;
                                 case 1:
                                         currentEffect.Param_2.Name = parameter.Name;
-                                        currentEffect.Param_2.TypeEffect = EffectParam.Type.Byte;
+                                        currentEffect.Param_2.TypeEffect = EffectParam.Type.TIME;
                                         slider.ValueChanged += (sender, args) =>
                                         {
                                                 currentEffect.Param_2.Value = Convert.ToByte(((Slider)sender).Value);
@@ -234,7 +234,7 @@ namespace Priravex.Pages
                                         break;
                                 case 2:
                                         currentEffect.Param_3.Name = parameter.Name;
-                                        currentEffect.Param_3.TypeEffect = EffectParam.Type.Byte;
+                                        currentEffect.Param_3.TypeEffect = EffectParam.Type.TIME;
                                         slider.ValueChanged += (sender, args) =>
                                         {
                                                 currentEffect.Param_3.Value = Convert.ToByte(((Slider)sender).Value);
@@ -242,7 +242,7 @@ namespace Priravex.Pages
                                         break;
                                 case 3:
                                         currentEffect.Param_4.Name = parameter.Name;
-                                        currentEffect.Param_4.TypeEffect = EffectParam.Type.Byte;
+                                        currentEffect.Param_4.TypeEffect = EffectParam.Type.TIME;
                                         slider.ValueChanged += (sender, args) =>
                                         {
                                                 currentEffect.Param_4.Value = Convert.ToByte(((Slider)sender).Value);
@@ -415,7 +415,7 @@ namespace Priravex.Pages
                                                         actionSheetConfig.Add(colors.ElementAt(color).Key, () =>
                                                         {
                                                                 currentEffect.Param_1.Name = parameter.Name;
-                                                                currentEffect.Param_1.TypeEffect = EffectParam.Type.Color;
+                                                                currentEffect.Param_1.TypeEffect = EffectParam.Type.COLOR;
                                                                 // The stored value is the colour's position in
                                                                 // colors, not its RGB value, and must be read back
                                                                 // the same way.
@@ -429,7 +429,7 @@ namespace Priravex.Pages
                                                         actionSheetConfig.Add(colors.ElementAt(color).Key, () =>
                                                         {
                                                                 currentEffect.Param_2.Name = parameter.Name;
-                                                                currentEffect.Param_2.TypeEffect = EffectParam.Type.Color;
+                                                                currentEffect.Param_2.TypeEffect = EffectParam.Type.COLOR;
                                                                 currentEffect.Param_2.Value = (byte)color;
                                                                 ((Label)(picker.Children[1])).Text = colors.ElementAt(color).Key;
                                                                 ((BoxView)(picker.Children[0])).Color = colors.ElementAt(color).Value;
@@ -440,7 +440,7 @@ namespace Priravex.Pages
                                                         actionSheetConfig.Add(colors.ElementAt(color).Key, () =>
                                                         {
                                                                 currentEffect.Param_3.Name = parameter.Name;
-                                                                currentEffect.Param_3.TypeEffect = EffectParam.Type.Color;
+                                                                currentEffect.Param_3.TypeEffect = EffectParam.Type.COLOR;
                                                                 currentEffect.Param_3.Value = (byte)color;
                                                                 ((Label)(picker.Children[1])).Text = colors.ElementAt(color).Key;
                                                                 ((BoxView)(picker.Children[0])).Color = colors.ElementAt(color).Value;
@@ -451,7 +451,7 @@ namespace Priravex.Pages
                                                         actionSheetConfig.Add(colors.ElementAt(color).Key, () =>
                                                         {
                                                                 currentEffect.Param_4.Name = parameter.Name;
-                                                                currentEffect.Param_4.TypeEffect = EffectParam.Type.Color;
+                                                                currentEffect.Param_4.TypeEffect = EffectParam.Type.COLOR;
                                                                 currentEffect.Param_4.Value = (byte)color;
                                                                 ((Label)(picker.Children[1])).Text = colors.ElementAt(color).Key;
                                                                 ((BoxView)(picker.Children[0])).Color = colors.ElementAt(color).Value;

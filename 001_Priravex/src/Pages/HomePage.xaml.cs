@@ -7,15 +7,10 @@ using PCLStorage;
 
 using Priravex.Tools;
 using Priravex.Interface;
-using Priravex.Pages.Mesh;
-using Priravex.BusinessLibrary.Mesh.Clients;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.ViewModel;
 using Priravex.BusinessLibrary.Bluetooth;
-using Priravex.BusinessLibrary.Utils;
 using Priravex.BusinessLibrary.FileManager;
-using Priravex.ViewModel.Tp;
-using Priravex.Pages.TP;
 
 namespace Priravex.Pages
 {

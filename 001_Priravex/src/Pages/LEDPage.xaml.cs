@@ -7,7 +7,6 @@ using PCLStorage;
 using Xamarin.Forms;
 using Priravex.Control;
 using Priravex.Localization;
-using Priravex.Networking;
 using Priravex.Services;
 using Priravex.Tools;
 using Priravex.ViewModel;

@@ -1,16 +1,11 @@
-using Priravex.Networking;
 using Priravex.BusinessLibrary.Bluetooth;
 using Priravex.BusinessLibrary.Devices;
-using Priravex.BusinessLibrary.Groups;
 using Priravex.Control;
 using Priravex.Localization;
-using Priravex.Providers;
 using Priravex.ViewModel;
 using Priravex.Tools;
-using Priravex.BusinessLibrary.Bypass;
 using Acr.UserDialogs;
 using ZXing.Net.Mobile.Forms;
-using Priravex.Views;
 using Xamarin.Forms;
 
 namespace Priravex.Pages

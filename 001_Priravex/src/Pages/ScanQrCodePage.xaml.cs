@@ -8,15 +8,11 @@ using System.Threading.Tasks;
 using Priravex.Tools;
 using Priravex.Control;
 using Priravex.ViewModel;
-using Priravex.Class.Mesh;
-using Priravex.Utilities;
-using Priravex.Class.Devices;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Devices;
 
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Priravex.Utilities.Diagnostics;
 using Priravex.Localization;
 
 namespace Priravex.Pages
@@ -78,7 +74,7 @@ namespace Priravex.Pages
 
                 if (scanData.Length < 9)
                 {
-                    Device.BeginInvokeOnMainThread(async () =>
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                     {
                         UserDialogs.Instance.ShowError(LocalizedStrings.QrCodePage_BadCode, 2000);
 
@@ -105,7 +101,7 @@ namespace Priravex.Pages
 
                 if (calculatedChecksum != ssidChecksum)
                 {
-                    Device.BeginInvokeOnMainThread(async () =>
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                     {
                         UserDialogs.Instance.ShowError(LocalizedStrings.QrCodePage_BadCode, 2000);
 
@@ -132,7 +128,7 @@ namespace Priravex.Pages
                 SessionType.Network = (ssid + "C");
 
                 zxingView.IsTorchOn = false;
-                Device.BeginInvokeOnMainThread(async () =>
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                 {
                     try
                     {

@@ -4,12 +4,10 @@ using Xamarin.Forms;
 using Priravex.Tools;
 using Priravex.Control;
 using Priravex.ViewModel;
-using Priravex.Utilities;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Devices;
 
 using Acr.UserDialogs;
-using Priravex.Utilities.Diagnostics;
 using Priravex.Localization;
 
 namespace Priravex.Pages

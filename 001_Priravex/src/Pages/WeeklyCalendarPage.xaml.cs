@@ -114,7 +114,7 @@ namespace Priravex.Pages
                     UserDialogs.Instance.Toast(toast);
                     // The device id comes from the button's CommandParameter, not from the view
                     // model.
-                    MeshHelper.StatusRequest(((Device)(sender as ImageButton).CommandParameter).DeviceId);
+                    MeshHelper.StatusRequest(((Device)(sender as Priravex.Control.ImageButton).CommandParameter).DeviceId);
 					return;
                 }
 
@@ -128,7 +128,7 @@ namespace Priravex.Pages
             }catch(Exception exp) {
                 // Exceptions from the async void handler would otherwise go unobserved, so they
                 // surface as an alert.
-                UserDialogs.Instance.Alert(exp.Message, LocalizedStrings.error);
+                UserDialogs.Instance.Alert(exp.Message, LocalizedStrings.msg_error);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Priravex.Pages
 					(sender as RoundedBox).Color,
 					(this.BindingContext as WeeklyCalendarViewModel).CurrentDevice, 0));
 			} catch(Exception exp) {
-				UserDialogs.Instance.Alert(exp.Message, LocalizedStrings.error);
+				UserDialogs.Instance.Alert(exp.Message, LocalizedStrings.msg_error);
 			}
         }
 	}

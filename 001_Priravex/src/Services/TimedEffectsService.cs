@@ -79,7 +79,7 @@ namespace Priravex.Services
                 WeeklyViewModel specialDayVM = new WeeklyViewModel();
                 specialDayVM.ShowAnimButton = false;
                 specialDayVM.ShowColorButton = true;
-                specialDayVM.AssociatedEffect = Effect.GetEffect(Effect.Type.FILL, BusinessLibrary.Mesh.BasicColor.White);
+                specialDayVM.AssociatedEffect = Effect.GetEffect(Effect.Type.SIMPLE_COLOR, BusinessLibrary.Mesh.BasicColor.WHITE);
                 specialDayVM.MyColor = Color.FromHex(Priravex.BusinessLibrary.ColorPreset.FullWhite);
                 weeklyDays.Add(i, specialDayVM);
             }
@@ -164,19 +164,19 @@ namespace Priravex.Services
         {
             switch (effect.Param_2.Value)
             {
-                case (byte)BasicColor.Blue:
+                case (byte)BasicColor.BLUE:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Blue);
-                case (byte)BasicColor.Green:
+                case (byte)BasicColor.GREEN:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Green);
-                case (byte)BasicColor.LightBlue:
+                case (byte)BasicColor.LIGHT_BLUE:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.LightBlue);
-                case (byte)BasicColor.Pink:
+                case (byte)BasicColor.PINK:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Pink);
-                case (byte)BasicColor.Purple:
+                case (byte)BasicColor.PURPLE:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Purple);
-                case (byte)BasicColor.Red:
+                case (byte)BasicColor.RED:
                     return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Red);
-                case (byte)BasicColor.White:
+                case (byte)BasicColor.WHITE:
                     // V2 selects between the two preset shades for white and yellow.
                     if (effect.V2)
                     {
@@ -186,7 +186,7 @@ namespace Priravex.Services
                     {
                         return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.FullWhiteX1);
                     }
-                case (byte)BasicColor.Yellow:
+                case (byte)BasicColor.YELLOW:
                     if (effect.V2)
                     {
                         return Color.FromHex(Priravex.BusinessLibrary.ColorPreset.Yellow);
@@ -215,10 +215,10 @@ namespace Priravex.Services
                 // Bytes 1 to 5 are the effect code and its four parameters, so data must hold at
                 // least six bytes.
                 specialDay.AssociatedEffect = new Effect(data[1],
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[2]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[3]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[4]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[5]));
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[2]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[3]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[4]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[5]), String.Empty);
                 if (specialDay.AssociatedEffect.CurrentEffect == 32)
                 {
                     specialDay.ShowAnimButton = false;
@@ -252,10 +252,10 @@ namespace Priravex.Services
             if (weeklyDays.TryGetValue(storageIndex, out weeklyday))
             {
                 weeklyday.AssociatedEffect = new Effect(data[1],
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[2]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[3]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[4]),
-                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.VAR_PARAM, data[5]));
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[2]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[3]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[4]),
+                                                                            new BusinessLibrary.Devices.EffectParam(String.Empty, BusinessLibrary.Devices.EffectParam.Type.NONE, data[5]), String.Empty);
                 if (weeklyday.AssociatedEffect.CurrentEffect == 32)
                 {
                     weeklyday.ShowAnimButton = false;

@@ -35,23 +35,23 @@ namespace Priravex.Tools
 
             // When several image flags are combined, the last matching check wins, so White
             // overrides Gray, DarkBorder and Blue.
-            if (button is ImageButton)
+            if (button is Priravex.Control.ImageButton)
             {
                 if (style.HasFlag(buttonStyle.Blue))
                 {
-                    ((ImageButton)button).SourceName = "btn_blue.png";
+                    ((Priravex.Control.ImageButton)button).SourceName = "btn_blue.png";
                 }
                 if (style.HasFlag(buttonStyle.DarkBorder))
                 {
-                    ((ImageButton)button).SourceName = "btn_darkborder.png";
+                    ((Priravex.Control.ImageButton)button).SourceName = "btn_darkborder.png";
                 }
                 if (style.HasFlag(buttonStyle.Gray))
                 {
-                    ((ImageButton)button).SourceName = "btn_gray.png";
+                    ((Priravex.Control.ImageButton)button).SourceName = "btn_gray.png";
                 }
                 if (style.HasFlag(buttonStyle.White))
                 {
-                    ((ImageButton)button).SourceName = "btn_white.png";
+                    ((Priravex.Control.ImageButton)button).SourceName = "btn_white.png";
                 }
             }
 

@@ -8,9 +8,9 @@ namespace Priravex.ViewModel
 {
 	public class ColorAnimatedViewModel : BaseViewModel
 	{
-		List<Effect> _effects;
+		List<BusinessLibrary.Animation.Meta.Effect> _effects;
 
-		public List<Effect> Effects
+		public List<BusinessLibrary.Animation.Meta.Effect> Effects
 		{
 			get
 			{
@@ -38,7 +38,7 @@ namespace Priravex.ViewModel
 
 					// Filter animation with compatible version
 
-					var newEffects = new List<Effect>();
+					var newEffects = new List<BusinessLibrary.Animation.Meta.Effect>();
 
 					// Parameters filter
 					foreach (var effect in Animation.Effects.FindAll(item => item.Version <= device.Version))
@@ -77,7 +77,7 @@ namespace Priravex.ViewModel
 
 					// Filter animation with compatible version
 
-					var newEffects = new List<Effect>();
+					var newEffects = new List<BusinessLibrary.Animation.Meta.Effect>();
 
 					// Parameters filter
 					foreach (var effect in Animation.Effects.FindAll(item => item.Version <= device.Version))

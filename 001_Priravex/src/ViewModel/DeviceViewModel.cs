@@ -17,7 +17,7 @@ namespace Priravex.ViewModel
         // reference of ledviewmodel instance
         private LEDViewModel _ledViewModelInstance;
         private Color _color;
-        private Device _device;
+        private BusinessLibrary.Devices.Device _device;
 
         private string _name;
         private bool _resetChecked;
@@ -48,7 +48,7 @@ namespace Priravex.ViewModel
             }
         }
 
-        public Device Device
+        public BusinessLibrary.Devices.Device Device
         {
             get
             {
@@ -268,7 +268,7 @@ namespace Priravex.ViewModel
 
         public ICommand CommandPower { get; set; }
 
-        public DeviceViewModel(LEDViewModel parent, Device device)
+        public DeviceViewModel(LEDViewModel parent, BusinessLibrary.Devices.Device device)
         {
             _ledViewModelInstance = parent;
 
@@ -313,9 +313,9 @@ namespace Priravex.ViewModel
                 }
                 else
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.ON_ANIM);
-                    PowerState = (byte)PowerMode.ON_ANIM;
-                    _device.PowerState = (byte)PowerMode.ON_ANIM;
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.TMP_OFF);
+                    PowerState = (byte)PowerMode.TMP_OFF;
+                    _device.PowerState = (byte)PowerMode.TMP_OFF;
                 }
             }
             else
@@ -328,9 +328,9 @@ namespace Priravex.ViewModel
                 }
                 else
                 {
-                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.ON_SLEEP);
-                    PowerState = (byte)PowerMode.ON_SLEEP;
-                    _device.PowerState = (byte)PowerMode.ON_SLEEP;
+                    MeshHelper.SetPowerMode(_device.DeviceId, PowerMode.TMP_ON);
+                    PowerState = (byte)PowerMode.TMP_ON;
+                    _device.PowerState = (byte)PowerMode.TMP_ON;
                 }
             }
         }

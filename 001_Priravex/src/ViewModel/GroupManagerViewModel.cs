@@ -1,5 +1,4 @@
 using Priravex.BusinessLibrary.Devices;
-using Priravex.BusinessLibrary.DMX;
 using Priravex.Tools;
 using PCLStorage;
 using System;

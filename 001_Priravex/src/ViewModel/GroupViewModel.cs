@@ -196,9 +196,9 @@ namespace Priravex.ViewModel
                     }
                     else
                     {
-                        MeshHelper.SetPowerMode(_group.DeviceId, PowerMode.ON_ANIM);
-                        PowerState = (byte)PowerMode.ON_ANIM;
-                        _group.PowerState = (byte)PowerMode.ON_ANIM;
+                        MeshHelper.SetPowerMode(_group.DeviceId, PowerMode.TMP_OFF);
+                        PowerState = (byte)PowerMode.TMP_OFF;
+                        _group.PowerState = (byte)PowerMode.TMP_OFF;
                     }
                 }
                 else
@@ -211,9 +211,9 @@ namespace Priravex.ViewModel
                     }
                     else
                     {
-                        MeshHelper.SetPowerMode(_group.DeviceId, PowerMode.ON_SLEEP);
-                        PowerState = (byte)PowerMode.ON_SLEEP;
-                        _group.PowerState = (byte)PowerMode.ON_SLEEP;
+                        MeshHelper.SetPowerMode(_group.DeviceId, PowerMode.TMP_ON);
+                        PowerState = (byte)PowerMode.TMP_ON;
+                        _group.PowerState = (byte)PowerMode.TMP_ON;
                     }
                 }
 

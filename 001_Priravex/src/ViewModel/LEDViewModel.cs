@@ -372,7 +372,7 @@ namespace Priravex.ViewModel
 
                     if (data.Length == 6 && device != null)
                     {
-                        device.TypeDevice = data[4] == 0x01 ? SingleDevice.Type.Gateway : SingleDevice.Type.DMS;
+                        device.TypeDevice = data[4] == 0x01 ? SingleDevice.Type.X1 : SingleDevice.Type.V2;
                         device.SetVersion(data[2], data[3]);
                         isAnswerReceived = true;
 
@@ -892,7 +892,7 @@ namespace Priravex.ViewModel
         /// <summary>
         /// Matches the UUID case-insensitively so one unit is counted only once.
         /// </summary>
-        private void onDiscoverNewDevice(object sender, DeviceDiscoveredEventArgs e)
+        private void onDiscoverNewDevice(object sender, BusinessLibrary.Mesh.Events.DeviceDiscoveredEventArgs e)
         {
             bool containsDevice = false;
             for (int i = 0; i < _discoveredFreeDevices.Count; i++)

@@ -1,8 +1,6 @@
 namespace Priravex.ViewModel
 {
-    using Priravex.Resources;
     using Priravex.Services;
-    using Priravex.View;
     using System;
     using Xamarin.Forms;
 

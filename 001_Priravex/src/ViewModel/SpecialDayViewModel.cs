@@ -7,7 +7,6 @@ using Priravex.BusinessLibrary.Devices;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.Localization;
 using Priravex.Tools;
-using Priravex.View.MainView;
 using Priravex.BusinessLibrary;
 using Device = Priravex.BusinessLibrary.Devices.Device;
 using Effect = Priravex.BusinessLibrary.Devices.Effect;
@@ -128,7 +127,7 @@ namespace Priravex.ViewModel
             _parent = parent;
             _specialDay = specialDay;
             _device = device;
-            AssociatedEffect = Effect.GetEffect(Effect.Type.Fade_2, BasicColor.Full);
+            AssociatedEffect = Effect.GetEffect(Effect.Type.SIMPLE_COLOR, BasicColor.WHITE);
 
             if (device.Version >= VersionMin.ColorButtonCalendar)
             {

@@ -1,7 +1,6 @@
 using Priravex.BusinessLibrary.Devices;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Mesh.Events;
-using Priravex.BusinessLibrary.Utilities.Extensions;
 using Priravex.Services;
 using System;
 using System.Collections.Generic;
@@ -169,7 +168,7 @@ namespace Priravex.ViewModel
                 }
 
                 // put the device on manual mode
-                MeshHelper.SetPowerMode(Device.DeviceId, PowerMode.Manual);
+                MeshHelper.SetPowerMode(Device.DeviceId, PowerMode.CALENDAR);
                 device.PowerState = 2;
 
                 IsLoading = false;

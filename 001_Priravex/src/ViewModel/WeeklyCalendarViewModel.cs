@@ -6,9 +6,7 @@ using Acr.UserDialogs;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Mesh.Events;
 using Priravex.Localization;
-using Priravex.Model;
 using Priravex.Services;
-using Priravex.View;
 using Splat;
 using Xamarin.Forms;
 using Priravex.BusinessLibrary.Devices;
@@ -647,8 +645,8 @@ namespace Priravex.ViewModel
 
             // Weekly mode is set once, after all days have been sent, and the local power state is
             // kept in step with it.
-            MeshHelper.SetPowerMode(_currentDevice.DeviceId, PowerMode.Weekly);
-            _currentDevice.PowerState = (byte)PowerMode.Weekly;
+            MeshHelper.SetPowerMode(_currentDevice.DeviceId, PowerMode.CALENDAR);
+            _currentDevice.PowerState = (byte)PowerMode.CALENDAR;
 
             //Update UI
             initWeeklyCalendar();
