@@ -12,12 +12,10 @@ using Com.Csr.Mesh;
 using Com.Renlara.Meshlibrary;
 using Android.Support.V7.App;
 using Xamarin_TP.Droid.Bluetooth;
-using Xamarin_TP.Droid.Mesh;
 using System.Collections.Generic;
 using Priravex.Permissions;
 using Priravex.Droid.Permissions;
 using System.Threading.Tasks;
-using Priravex.Mesh;
 using Java.Lang;
 using Java.Util;
 
@@ -171,12 +169,12 @@ namespace Priravex.Droid
         {
             // Only a result of Granted allows scanning; a result without a Location entry leaves
             // the first status in place.
-            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
+            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Priravex.Permissions.Permission.Location);
             if (status != PermissionStatus.Granted)
             {
-                var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
-                if (results.ContainsKey(Permission.Location))
-                    status = results[Permission.Location];
+                var results = await CrossPermissions.Current.RequestPermissionsAsync(Priravex.Permissions.Permission.Location);
+                if (results.ContainsKey(Priravex.Permissions.Permission.Location))
+                    status = results[Priravex.Permissions.Permission.Location];
             }
             if (status != PermissionStatus.Granted) //theoretically should never execute but being paranoid
             {

@@ -3,6 +3,8 @@ using System.Threading;
 using Java.Util;
 using Priravex.Culture;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Priravex.Droid.Culture.Localize))]
+
 namespace Priravex.Droid.Culture
 {
   public class Localize : Priravex.Interface.ILocalize

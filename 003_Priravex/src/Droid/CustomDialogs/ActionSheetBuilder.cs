@@ -11,7 +11,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V4.App;
 using Priravex.Interface;
-using Messier16.Forms.Android.Controls.Views;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -1,6 +1,8 @@
 using Xamarin.Forms;
 using Priravex.BusinessLibrary.Mesh;
 
+[assembly: Dependency(typeof(Priravex.Droid.Mesh.GroupModelApiDroid))]
+
 namespace Priravex.Droid.Mesh
 {
 	public class GroupModelApiDroid : IGroupModelApi

@@ -4,6 +4,8 @@ using Xamarin.Forms;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.BusinessLibrary.Mesh.Events;
 
+[assembly: Dependency(typeof(Priravex.Droid.Mesh.MeshModelApiDroid))]
+
 namespace Priravex.Droid.Mesh
 {
     public class MeshModelApiDroid : IMeshModelApi

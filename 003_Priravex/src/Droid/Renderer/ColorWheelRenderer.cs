@@ -6,7 +6,6 @@ using Android.Graphics.Drawables;
 using Android.Graphics.Drawables.Shapes;
 using Android.Views;
 using Android.Content.Res;
-using Priravex.Drawing;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Priravex.Droid.Renderer;

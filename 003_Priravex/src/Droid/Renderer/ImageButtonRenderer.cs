@@ -14,7 +14,7 @@ using Android.Util;
 using Android.Content.Res;
 using Android.Content;
 
-[assembly: ExportRenderer(typeof(ImageButton), typeof(ImageButtonRenderer))]
+[assembly: ExportRenderer(typeof(Priravex.Control.ImageButton), typeof(ImageButtonRenderer))]
 
 namespace Priravex.Droid.Renderer
 {
@@ -23,24 +23,24 @@ namespace Priravex.Droid.Renderer
     /// </summary>
     public class ImageButtonRenderer : ButtonRenderer
     {
-        Button view;
+        Xamarin.Forms.Button view;
 
         public ImageButtonRenderer()
         {
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
         {
             base.OnElementChanged(e);
 
             if (e.NewElement != null)
             {
-                view = (ImageButton)e.NewElement;
+                view = (Priravex.Control.ImageButton)e.NewElement;
             }
 
             if (this.Element != null)
             {
-                UpdateImage(this.Element as ImageButton);
+                UpdateImage(this.Element as Priravex.Control.ImageButton);
             }
         }
 
@@ -49,10 +49,10 @@ namespace Priravex.Droid.Renderer
             base.OnElementPropertyChanged(sender, e);
 
             // Every property change reloads the drawable, not only a change to SourceName.
-            UpdateImage(this.Element as ImageButton);
+            UpdateImage(this.Element as Priravex.Control.ImageButton);
         }
 
-        void UpdateImage(ImageButton box)
+        void UpdateImage(Priravex.Control.ImageButton box)
         {
             // A null SourceName leaves the current background unchanged.
             if (box.SourceName != null)

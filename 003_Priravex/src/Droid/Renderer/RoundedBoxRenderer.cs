@@ -10,6 +10,8 @@ using Priravex.Droid.Renderer;
 
 using Priravex.Control;
 
+[assembly: ExportRenderer(typeof(RoundedBox), typeof(RoundedBoxRenderer))]
+
 namespace Priravex.Droid.Renderer
 {
     /// <summary>

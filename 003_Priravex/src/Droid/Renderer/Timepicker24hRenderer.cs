@@ -1,5 +1,6 @@
 using System;
 using Android.Content;
+using Android.App;
 using Android.Widget;
 using Android.Graphics;
 using Xamarin.Forms;

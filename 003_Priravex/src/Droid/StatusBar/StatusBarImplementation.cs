@@ -1,6 +1,8 @@
 using Priravex.Interface;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Priravex.Droid.StatusBar.StatusBarImplementation))]
+
 namespace Priravex.Droid.StatusBar
 {
     /// <summary>

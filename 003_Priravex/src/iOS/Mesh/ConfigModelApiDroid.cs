@@ -3,6 +3,8 @@ using Xamarin.Forms;
 using Priravex.BusinessLibrary.Mesh;
 using Priravex.Droid;
 
+[assembly: Dependency(typeof(Priravex.iOS.Mesh.ConfigModelApiDroid))]
+
 namespace Priravex.iOS.Mesh
 {
   public class ConfigModelApiDroid : IConfigModelApi

@@ -16,6 +16,8 @@ using Android.OS;
 using System.Threading.Tasks;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(Xamarin_TP.Droid.Bluetooth.BluetoothAdapterDroid))]
+
 namespace Xamarin_TP.Droid.Bluetooth
 {
   public class BluetoothAdapterDroid : Priravex.BusinessLibrary.Bluetooth.BluetoothAdapter
