@@ -333,6 +333,7 @@ namespace Android.App
 
         public event EventHandler<DialogKeyEventArgs> KeyPress;
         public event EventHandler CancelEvent;
+        public event EventHandler DismissEvent;
 
         public void SetCancelable(bool flag) => cancelable = flag;
 
@@ -344,7 +345,11 @@ namespace Android.App
                 Showing.Add(this);
         }
 
-        public virtual void Dismiss() => Showing.Remove(this);
+        public virtual void Dismiss()
+        {
+            if (Showing.Remove(this))
+                DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
 
         public void Cancel()
         {
@@ -456,6 +461,30 @@ namespace Android.App
 
             public int HourOfDay { get; }
             public int Minute { get; }
+        }
+    }
+
+    // Months count from 0, as on Android.
+    public class DatePickerDialog : AlertDialog
+    {
+        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context)
+        {
+            UpdateDate(year, monthOfYear, dayOfMonth);
+            Buttons[-1] = "OK";
+            Clicks[-1] = (s, e) => callBack?.Invoke(this, new DateSetEventArgs(Year, Month, Day));
+        }
+
+        public int Year { get; private set; }
+        public int Month { get; private set; }
+        public int Day { get; private set; }
+
+        public void UpdateDate(int year, int month, int dayOfMonth) => (Year, Month, Day) = (year, month, dayOfMonth);
+
+        public class DateSetEventArgs : EventArgs
+        {
+            public DateSetEventArgs(int year, int monthOfYear, int dayOfMonth) => Date = new DateTime(year, monthOfYear + 1, dayOfMonth);
+
+            public DateTime Date { get; }
         }
     }
 }

@@ -1,9 +1,12 @@
-// Stand-in for Xamarin.Forms.Platform.Android: Forms.Init, FormsAppCompatActivity, renderer bases and ToAndroid.
+// Stand-in for Xamarin.Forms.Platform.Android: Forms.Init, FormsAppCompatActivity and its platform (shown pages, Appearing, renderers, alerts), renderer bases, ToAndroid.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -17,6 +20,7 @@ using Android.Views;
 using Android.Widget;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
+using AAlertDialog = Android.App.AlertDialog;
 using AButton = Android.Widget.Button;
 using AColor = Android.Graphics.Color;
 using AView = Android.Views.View;
@@ -256,17 +260,198 @@ namespace Xamarin.Forms.Platform.Android
 
 namespace Xamarin.Forms.Platform.Android.AppCompat
 {
-    // The platform of a FormsAppCompatActivity: it holds the loaded Application; showing its pages comes with the host.
+    // The platform of a FormsAppCompatActivity (main thread): shows the top modal page or MainPage, sends Appearing and
+    // Disappearing as the shown pages change, creates the exported renderer of each element on them and lays them out
+    // on the screen, shows DisplayAlert and DisplayActionSheet as dialogs, and a picker dialog when a picker is focused.
     public class Platform
     {
+        readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+        readonly ConditionalWeakTable<Page, object> hooked = new ConditionalWeakTable<Page, object>();
+        readonly List<TaskCompletionSource<bool>> navigations = new List<TaskCompletionSource<bool>>();
+        List<Page> shown = new List<Page>();
+        int syncPosted, drawPosted;
+
         internal Platform(FormsAppCompatActivity activity, Application application)
         {
             Activity = activity;
             Application = application;
             Application.SetCurrentApplication(application);
+            application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) Invalidate(); };
+            application.ModalPushed += (s, e) => Invalidate();
+            application.ModalPopped += (s, e) => Invalidate();
+            application.DescendantAdded += (s, e) => PostDraw();
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => OnMain(() => ShowAlert(args)));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => OnMain(() => ShowActionSheet(args)));
+            Invalidate();
         }
 
         public FormsAppCompatActivity Activity { get; }
         public Application Application { get; }
+
+        // The shown pages, outermost first: the top modal page or MainPage, then the current page of each container.
+        public IReadOnlyList<Page> ShownPages => shown;
+
+        public IVisualElementRenderer GetRenderer(VisualElement element) => renderers.TryGetValue(element, out var r) ? r : null;
+
+        static void OnMain(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                Looper.MainLooper.Post(action);
+        }
+
+        void Invalidate()
+        {
+            if (Interlocked.Exchange(ref syncPosted, 1) == 0)
+                Looper.MainLooper.Post(Sync);
+        }
+
+        void PostDraw()
+        {
+            if (Interlocked.Exchange(ref drawPosted, 1) == 0)
+                Looper.MainLooper.Post(Draw);
+        }
+
+        void Sync()
+        {
+            syncPosted = 0;
+            var chain = new List<Page>();
+            for (var page = Application.NavigationProxy.ModalStack.LastOrDefault() ?? Application.MainPage; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+                chain.Add(page);
+            foreach (var page in Enumerable.Reverse(shown).Except(chain).ToList())
+                page.SendDisappearing();
+            shown = chain;
+            foreach (var page in chain)
+                Hook(page);
+            Draw();
+            foreach (var page in chain)
+                page.SendAppearing();
+            Draw();
+            TaskCompletionSource<bool>[] done;
+            lock (navigations)
+            {
+                done = navigations.ToArray();
+                navigations.Clear();
+            }
+            foreach (var tcs in done)
+                tcs.TrySetResult(true);
+        }
+
+        void Hook(Page page)
+        {
+            if (hooked.TryGetValue(page, out _))
+                return;
+            hooked.Add(page, null);
+            page.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(NavigationPage.CurrentPage)) Invalidate(); };
+            if (page is INavigationPageController navigation)
+            {
+                navigation.PushRequested += OnNavigation;
+                navigation.PopToRootRequested += OnNavigation;
+                navigation.PopRequested += (s, e) =>
+                {
+                    var tcs = new TaskCompletionSource<bool>();
+                    e.Task = tcs.Task;
+                    Looper.MainLooper.Post(() => tcs.TrySetResult(true));
+                };
+            }
+        }
+
+        // A push or pop to root completes once the new page has appeared.
+        void OnNavigation(object sender, NavigationRequestedEventArgs e)
+        {
+            var tcs = new TaskCompletionSource<bool>();
+            lock (navigations)
+                navigations.Add(tcs);
+            e.Task = tcs.Task;
+            Invalidate();
+        }
+
+        // Gives each element of the shown pages its renderer, then lays the pages out on the screen.
+        void Draw()
+        {
+            drawPosted = 0;
+            foreach (var page in shown)
+                Realize(page);
+            if (shown.Count > 0)
+            {
+                var metrics = Activity.Resources.DisplayMetrics;
+                shown[0].Layout(new Rectangle(0, 0, metrics.WidthPixels / metrics.Density, metrics.HeightPixels / metrics.Density));
+            }
+        }
+
+        void Realize(Element element)
+        {
+            if (element is VisualElement visual && !renderers.TryGetValue(visual, out _))
+            {
+                visual.IsPlatformEnabled = true;
+                var type = Registrar.Registered.GetHandlerType(visual.GetType());
+                var renderer = type != null && typeof(IVisualElementRenderer).IsAssignableFrom(type) ? (IVisualElementRenderer)Activator.CreateInstance(type) : null;
+                renderers.Add(visual, renderer);
+                if (visual is DatePicker || visual is TimePicker)
+                    visual.FocusChangeRequested += OnFocusChangeRequested;
+                if (visual is ITemplatedItemsView<Cell> items)
+                    items.TemplatedItems.CollectionChanged += (s, e) => PostDraw();
+                renderer?.SetElement(visual);
+            }
+            if (element is ITemplatedItemsView<Cell> list)
+            {
+                foreach (var cell in list.TemplatedItems.OfType<ViewCell>().ToList())
+                    if (cell.View != null)
+                        Realize(cell.View);
+            }
+            else if (element is ContentPage || !(element is Page))
+            {
+                foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                    Realize(child);
+            }
+        }
+
+        // A focused picker opens its dialog: the one its renderer's field opens when clicked, else a plain one.
+        void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e)
+        {
+            var element = (VisualElement)sender;
+            if (!e.Focus)
+                return;
+            var count = Dialog.Showing.Count;
+            var renderer = GetRenderer(element);
+            var field = renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as AView;
+            if (field == null || !field.PerformClick() || Dialog.Showing.Count == count)
+            {
+                if (element is DatePicker date)
+                    new DatePickerDialog(Activity, (s, a) => date.Date = a.Date, date.Date.Year, date.Date.Month - 1, date.Date.Day).Show();
+                else if (element is TimePicker time)
+                    new TimePickerDialog(Activity, (s, a) => time.Time = new TimeSpan(a.HourOfDay, a.Minute, 0), time.Time.Hours, time.Time.Minutes, true).Show();
+            }
+            if (Dialog.Showing.Count == count)
+                return;
+            var dialog = Dialog.Showing[Dialog.Showing.Count - 1];
+            ((IElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            dialog.DismissEvent += (s, a) => ((IElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            e.Result = true;
+        }
+
+        void ShowAlert(AlertArguments args)
+        {
+            var builder = new AAlertDialog.Builder(Activity).SetTitle(args.Title).SetMessage(args.Message);
+            if (args.Accept != null)
+                builder.SetPositiveButton(args.Accept, (s, e) => args.SetResult(true));
+            var dialog = builder.SetNegativeButton(args.Cancel, (s, e) => args.SetResult(false)).Create();
+            dialog.CancelEvent += (s, e) => args.SetResult(false);
+            dialog.Show();
+        }
+
+        void ShowActionSheet(ActionSheetArguments args)
+        {
+            var buttons = (args.Buttons ?? Enumerable.Empty<string>()).ToArray();
+            var builder = new AAlertDialog.Builder(Activity).SetTitle(args.Title).SetItems(buttons, (s, e) => args.SetResult(buttons[e.Which]));
+            if (args.Destruction != null)
+                builder.SetPositiveButton(args.Destruction, (s, e) => args.SetResult(args.Destruction));
+            if (args.Cancel != null)
+                builder.SetNegativeButton(args.Cancel, (s, e) => args.SetResult(args.Cancel));
+            var dialog = builder.Create();
+            dialog.CancelEvent += (s, e) => args.SetResult(args.Cancel);
+            dialog.Show();
+        }
     }
 }
