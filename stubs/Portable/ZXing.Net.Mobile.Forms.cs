@@ -27,7 +27,7 @@ namespace ZXing.Net.Mobile.Forms
                 for (var x = 0; x < matrix.Width; x++)
                     pixels[y * matrix.Width + x] = matrix[x, y] ? (byte)0 : (byte)255;
             var image = new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(pixels, matrix.Width, matrix.Height, RGBLuminanceSource.BitmapFormat.Gray8)));
-            var result = new QRCodeReader().decode(image);
+            var result = new QRCodeReader().decode(image, new Dictionary<DecodeHintType, object> { { DecodeHintType.PURE_BARCODE, true } });
             if (result != null)
                 OnScanResult?.Invoke(result);
         }

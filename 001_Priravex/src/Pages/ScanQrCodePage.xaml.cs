@@ -79,6 +79,7 @@ namespace Priravex.Pages
                         UserDialogs.Instance.ShowError(LocalizedStrings.QrCodePage_BadCode, 2000);
 
                         await Task.Delay(1000);
+                        zxingView.IsAnalyzing = true;
                     });
 
                     return;
@@ -106,6 +107,7 @@ namespace Priravex.Pages
                         UserDialogs.Instance.ShowError(LocalizedStrings.QrCodePage_BadCode, 2000);
 
                         await Task.Delay(1000);
+                        zxingView.IsAnalyzing = true;
                     });
 
                     return;
