@@ -7,14 +7,17 @@ namespace Com.Csr.Mesh
         public static int SendData(int deviceId, byte[] data, bool acknowledged) => MeshService.Transmit(deviceId, lamp => lamp.Command(data));
     }
 
-    // A lamp keeps one set of four group slots for all its models.
+    // A lamp keeps one set of four group slots for all its models, and prints them when they change.
     public static class GroupModelApi
     {
         public static int SetModelGroupId(int deviceId, int modelNo, int groupIndex, int instance, int groupId) =>
             MeshService.Transmit(deviceId, lamp =>
             {
-                if (groupIndex >= 0 && groupIndex < lamp.Groups.Length)
+                if (groupIndex >= 0 && groupIndex < lamp.Groups.Length && lamp.Groups[groupIndex] != groupId)
+                {
                     lamp.Groups[groupIndex] = groupId;
+                    System.Console.WriteLine($"lamp {lamp.Name} {lamp.Id:x}: groups {string.Join(" ", lamp.Groups)}");
+                }
                 return null;
             });
 

@@ -409,13 +409,13 @@ namespace Priravex.ViewModel
                             v.Device.StatusReceived = true;
                         }
 
-                        // Every group that a listed light belongs to also gets StatusReceived, the
-                        // light's effect and, when the payload was valid, the power state.
+                        // Every group that the replying light belongs to also gets StatusReceived,
+                        // the light's effect and, when the payload was valid, the power state.
                         for (int i = 0; i < GroupManagerViewModel.Instance.ListGroupDevices.Count; i++)
                         {
                             foreach (KeyValuePair<int, int> pair in ((SingleDevice)v.Device).Groups)
                             {
-                                if (pair.Value == GroupManagerViewModel.Instance.ListGroupDevices[i].Id && DeviceManager.GetInstance().GetDevice(GroupManagerViewModel.Instance.ListGroupDevices[i].Id) != null)
+                                if (pair.Value == GroupManagerViewModel.Instance.ListGroupDevices[i].Id && DeviceManager.GetInstance().GetDevice(GroupManagerViewModel.Instance.ListGroupDevices[i].Id) != null && v.Device.DeviceId == device.DeviceId)
                                 {
                                     DeviceManager.GetInstance().GetDevice(GroupManagerViewModel.Instance.ListGroupDevices[i].Id).StatusReceived = true;
                                     DeviceManager.GetInstance().GetDevice(GroupManagerViewModel.Instance.ListGroupDevices[i].Id).CurrentFX = v.Device.CurrentFX;
