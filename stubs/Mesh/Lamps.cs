@@ -43,6 +43,8 @@ namespace Com.Csr.Mesh
         public int[] Groups { get; set; } = new int[4];
         public bool InRange { get; set; } = true;
         public int Rssi { get; set; } = -60;
+        // Minutes the lamp's clock runs ahead of the phone's.
+        public int Clock { get => (int)clock.TotalMinutes; set => clock = TimeSpan.FromMinutes(value); }
 
         internal int UuidHash => BitConverter.ToInt32(SHA256.HashData(Guid.Parse(Uuid).ToByteArray()), 0) & 0x7FFFFFFF;
 
