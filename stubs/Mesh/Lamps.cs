@@ -41,6 +41,12 @@ namespace Com.Csr.Mesh
         public int Power { get; set; }
         public int[] Effect { get => effect.Select(b => (int)b).ToArray(); set => effect = value.Select(v => (byte)v).ToArray(); }
         public int[] Groups { get; set; } = new int[4];
+        // Special days k = 0, 1...: effect slot, yy, mm, dd.
+        public int[][] SpecialDays
+        {
+            get => specialDays.Values.Select(d => d.Select(b => (int)b).ToArray()).ToArray();
+            set { for (var k = 0; k < value.Length; k++) specialDays[k] = value[k].Select(v => (byte)v).ToArray(); }
+        }
         public bool InRange { get; set; } = true;
         public int Rssi { get; set; } = -60;
 

@@ -141,7 +141,7 @@ namespace Priravex.ViewModel
                         // first: send the effect of the special day
                         MeshHelper.StoreEffect(
                             this.Device.DeviceId,
-                            (byte)(this.ListSpecialDays[i].SpecialDay.Index + Device.MAX_SPECIAL_DAYS),
+                            (byte)(0x08 + this.ListSpecialDays[i].SpecialDay.Index),
                             this.ListSpecialDays[i].AssociatedEffect
                         );
                         // Each of the three messages per day is followed by a 500 ms pause, so
@@ -291,8 +291,8 @@ namespace Priravex.ViewModel
             byte month = data[4];
             byte day = data[5];
 
-            // A year of 0 marks an empty slot, so nothing is added for it. The last-index check
-            // below still runs.
+            // A year of 0 marks an empty slot: nothing is added for it and the next index is asked.
+            // The last-index check below still runs.
             if (year > 0)
             {
                 var specialDay = ListSpecialDays.ToList().Find((item) => {
@@ -339,6 +339,8 @@ namespace Priravex.ViewModel
                     }, null, 6000, 3000);
                 }
             }
+            else if (index + 1 < Device.MAX_SPECIAL_DAYS)
+                MeshHelper.GetSpecialDayRequest(Device.DeviceId, (byte)(index + 1));
 
             // Receiving the last index ends loading even when that slot is empty.
             if (index >= Device.MAX_SPECIAL_DAYS - 1)
