@@ -86,14 +86,14 @@ namespace Acr.UserDialogs
                 dialog.Buttons[-2] = cancelText ?? "Cancel";
                 dialog.Clicks[-2] = (s, a) => onCancel();
             }
-            return show ? Show(dialog) : new DisposableAction(null);
+            if (!show)
+                return new DisposableAction(null);
+            HideLoading();
+            return loading = Show(dialog);
         }
 
-        public virtual void ShowLoading(string title = null, MaskType? maskType = null)
-        {
-            HideLoading();
-            loading = Loading(title, null, null, true, maskType);
-        }
+        // One loading, success or error display at a time: the next one takes the place of the one shown.
+        public virtual void ShowLoading(string title = null, MaskType? maskType = null) => Loading(title, null, null, true, maskType);
 
         public virtual void HideLoading()
         {
@@ -105,8 +105,11 @@ namespace Acr.UserDialogs
 
         public virtual void ShowError(string message, int timeoutMillis = 2000) => ShowToast(message, timeoutMillis);
 
-        void ShowToast(string message, int timeoutMillis) =>
+        void ShowToast(string message, int timeoutMillis)
+        {
+            HideLoading();
             Android.Widget.Toast.MakeText(TopActivityFunc(), message, timeoutMillis > 2000 ? ToastLength.Long : ToastLength.Short).Show();
+        }
     }
 
     sealed class DisposableAction : IProgressDialog

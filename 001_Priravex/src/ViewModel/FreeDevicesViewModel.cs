@@ -133,8 +133,8 @@ namespace Priravex.ViewModel
 
         private void onAssociateDevice(object sender, DeviceAssociatedEventArgs args)
         {
-            // If no entry matches the hash, found stays 0 and the first entry is removed anyway.
-            int found = 0;
+            // If no entry matches the hash, found stays -1 and no entry is removed.
+            int found = -1;
             for (int i = 0; i < AppearedDevices.Count; i++)
             {
                 if (AppearedDevices[i].DeviceHash == args.DeviceHash)
@@ -165,7 +165,8 @@ namespace Priravex.ViewModel
                     // index found is still valid at this point.
                     InProgress = false;
                     //Remove Device from FreeDevicesList
-                    AppearedDevices.RemoveAt(found);
+                    if (found >= 0)
+                        AppearedDevices.RemoveAt(found);
 
                     if (AppearedDevices.Count == 0)
                     {
@@ -180,7 +181,8 @@ namespace Priravex.ViewModel
             {
                 InProgress = false;
                 //Remove Device from FreeDevicesList
-                AppearedDevices.RemoveAt(found);
+                if (found >= 0)
+                    AppearedDevices.RemoveAt(found);
             }
         }
 
