@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Priravex.Tests
@@ -21,14 +18,13 @@ namespace Priravex.Tests
             var phone = new Phone(lamps, storage);
             phone.Expect("dialog: permission");
             phone.Send("tap Allow").Send("tap btnConnexion").Expect("== ScanQrCodePage");
-            return phone.Send($"scan ABCD1234?{Encoding.UTF8.GetBytes("ABCD1234").Sum(b => b) & 0xff:X2};{role}");
+            return phone.Send($"scan {Phone.Code("ABCD1234")};{role}");
         }
 
         // LEDPage with n lamps and no dialog above it.
         static string Listed(int n) => $"\\] toolbar \"Logo\"(.*\n)+.*devicesView {n} rows";
 
         // The [n] that the pattern's group 1 catches on the screen.
-        static string Number(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
 
         [Fact]
         public void TappingAFreeLampAssociatesItWithTheIdOfItsNameAndListsIt()
@@ -37,7 +33,7 @@ namespace Priravex.Tests
             phone.Screen(Listed(1), 90);
             var free = phone.Send("tap Logo").Screen("FreeDevicesPage(.*\n)+.*devicesView 2 rows");
             Assert.Contains("Label \"-60dBm\"", free);
-            phone.Send("tap " + Number(free, "\\[(\\d+)\\] row \\d\n\\s+Label \"BLA-LED-0001A\"")).Expect("ProgressBar 0\\.[2-8]");
+            phone.Send("tap " + Phone.Number(free, "\\[(\\d+)\\] row \\d\n\\s+Label \"BLA-LED-0001A\"")).Expect("ProgressBar 0\\.[2-8]");
             phone.Expect("lamp BLA-LED-0001A: joined network as 801a");
             Assert.DoesNotContain("0001A", phone.Screen("devicesView 1 rows"));
             var list = phone.Send("tap back").Screen("== NetworkPage(.*\n)+.*devicesView 2 rows");
@@ -70,13 +66,13 @@ namespace Priravex.Tests
                 using var phone = Open(Lamps(Lamp("11"), Lamp("12")), storage: storage);
                 phone.Screen(Listed(2), 90);
                 var tabs = phone.Send("tap Logo").Screen("== AssociationPage");
-                var associated = phone.Send("tap " + Number(tabs, "\\[(\\d+)\\] tab \"[^\"]*\"\n")).Screen("AssociatedDevicesPage(.*\n)+.*devicesView 2 rows");
+                var associated = phone.Send("tap " + Phone.Number(tabs, "\\[(\\d+)\\] tab \"[^\"]*\"\n")).Screen("AssociatedDevicesPage(.*\n)+.*devicesView 2 rows");
                 Assert.Contains("Label \"Kitchen - firmware 002.016\"", associated);
-                phone.Send("tap " + Number(associated, "Kitchen .*\n\\s+\\[(\\d+)\\] Button")).Expect("dialog: alert");
+                phone.Send("tap " + Phone.Number(associated, "Kitchen .*\n\\s+\\[(\\d+)\\] Button")).Expect("dialog: alert");
                 phone.Send("tap 1").Expect("lamp BLA-LED-00011: left network");
                 Assert.DoesNotContain("Kitchen", phone.Send("wait 0").Screen("devicesView 1 rows"));
                 Assert.Equal("<xmlItems>\n  <XmlItem name=\"BLA-12\" value=\"Hall\" />\n</xmlItems>", File.ReadAllText(names).Replace("\r", ""));
-                phone.Send("tap " + Number(tabs, "\\[(\\d+)\\] tab .* \\*")).Screen("FreeDevicesPage(.*\n)+.*Label \"BLA-LED-00011\"");
+                phone.Send("tap " + Phone.Number(tabs, "\\[(\\d+)\\] tab .* \\*")).Screen("FreeDevicesPage(.*\n)+.*Label \"BLA-LED-00011\"");
             }
             finally
             {
@@ -89,7 +85,7 @@ namespace Priravex.Tests
         {
             using var phone = Open(Lamps(Lamp("11"), Lamp("12")), "superadmin");
             var list = phone.Screen("devicesView 2 rows(.*\n)+\\[\\d+\\] Button btnReset", 90);
-            phone.Send("set " + Number(list, "\\[(\\d+)\\] Switch off\n\\s+\\[\\d+\\] Label \"BLA-12\"") + " on").Send("tap btnReset");
+            phone.Send("set " + Phone.Number(list, "\\[(\\d+)\\] Switch off\n\\s+\\[\\d+\\] Label \"BLA-12\"") + " on").Send("tap btnReset");
             Assert.Equal("BLA-LED-00012", phone.Expect("^lamp (.*): left network").Groups[1].Value);
             Assert.Contains("BLA-11", phone.Screen("devicesView 1 rows"));
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Xunit;
 using Xunit.Sdk;
 
@@ -13,7 +12,6 @@ namespace Priravex.Tests
   ""id"": {0x8000 + Convert.ToInt32(hex, 16)}, ""type"": ""{type}"", ""firmware"": [{(type == "X1" ? 2 : 1)}, {minor}], ""power"": 1, ""effect"": [{effect}], ""groups"": [{group}, 0, 0, 0] }}";
 
         // The [n] that the pattern's group catches on the screen.
-        static string N(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
 
         // Both patterns come out, in either order: a screen and the lamp's line.
         static void Both(Phone phone, string a, string b) => phone.Expect($"(?s){a}.*?{b}|{b}.*?{a}");
@@ -24,14 +22,14 @@ namespace Priravex.Tests
         {
             using var phone = new Phone($"[{Lamp("31", "X1", 16, "32, 255, 0, 0, 0", 1)}, {Lamp("32", "V2", 16, "33, 64, 0, 0, 0")}]").LogIn("ABCD1234");
             var list = phone.Screen(@"devicesView 2 rows(\n.*)*\] ImageButton ""Mode Animation""", 90);
-            phone.Send("tap " + N(list, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("tap " + Phone.Number(list, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
 
             Both(phone.Send("tap rbGreen"), "rbGreen 0 255 0 border 3", "lamp BLA-LED-00031 8031: on, colour green");
 
             // The placeholder wheel is white wherever the finger is.
             phone.Send("hold rbCustomColor");
             var wheel = phone.Screen("== ColorWheelPage");
-            phone.Send($"touch {N(wheel, @"\[(\d+)\] ColorWheel")} 10 10").Screen("R:255 V:255 B:255");
+            phone.Send($"touch {Phone.Number(wheel, @"\[(\d+)\] ColorWheel")} 10 10").Screen("R:255 V:255 B:255");
             Both(phone.Send("tap btnValidate"), "rbCustomColor 255 255 255 border 3", "8031: on, colour 255 255 255");
 
             phone.Send("tap btnOnOff").Expect("8031: off");
@@ -40,7 +38,7 @@ namespace Priravex.Tests
             // The group's icon keeps the state its page sent, whatever the other lamp answers later.
             phone.Send("tap Groupes");
             var groups = phone.Screen(@"""Group 1""\n.*power_on\.png");
-            phone.Send("tap " + N(groups, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("tap " + Phone.Number(groups, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
             phone.Send("tap btnOnOff").Send("tap 1").Screen(@"""Group 1""\n.*power_off\.png");
             Assert.Throws<XunitException>(() => phone.Screen(@"""Group 1""\n.*power_on\.png", 7));
         }
@@ -57,12 +55,12 @@ namespace Priravex.Tests
             Assert.Contains("lvAnimationsView 6 rows", effects);
             Assert.Contains("\"Aurora\"", effects);
             Assert.DoesNotContain("\"Simple\"", effects);
-            phone.Send("tap " + N(effects, @"\[(\d+)\] row \d+\n\s+Label ""Comet""")).Expect("8042: on, effect 22 2 32 0 0");
+            phone.Send("tap " + Phone.Number(effects, @"\[(\d+)\] row \d+\n\s+Label ""Comet""")).Expect("8042: on, effect 22 2 32 0 0");
 
-            phone.Send("tap " + N(effects, @"""Comet""\n\s+\[(\d+)\] Button"));
+            phone.Send("tap " + Phone.Number(effects, @"""Comet""\n\s+\[(\d+)\] Button"));
             var settings = phone.Screen("== EffectPage");
-            phone.Send("tap " + N(settings, @"\[(\d+)\] StackLayout")).Screen(@"action sheet ""Colour""");
-            phone.Send("tap Green").Send($"set {N(settings, @"\[(\d+)\] Slider")} 100").Send("tap btnValidate").Expect("8042: on, effect 22 1 100 0 0");
+            phone.Send("tap " + Phone.Number(settings, @"\[(\d+)\] StackLayout")).Screen(@"action sheet ""Colour""");
+            phone.Send("tap Green").Send($"set {Phone.Number(settings, @"\[(\d+)\] Slider")} 100").Send("tap btnValidate").Expect("8042: on, effect 22 1 100 0 0");
             phone.Send("tap btnOnOff").Expect("8042: off");
 
             // Pink and the custom colour need RGB, which a V2 lamp lacks.
@@ -74,7 +72,7 @@ namespace Priravex.Tests
 
             phone.Send("tap 1");
             var list = phone.Screen("LEDPage");
-            phone.Send("tap " + N(list, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("tap " + Phone.Number(list, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
             phone.Send(@"tap ""Mode Animation""");
             effects = phone.Screen("ColorAnimatedPage");
             Assert.Contains("lvAnimationsView 7 rows", effects);

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -19,7 +17,6 @@ namespace Priravex.Tests
         const string BadCode = "toast \"Code invalide\"";
         const string ScannerWithoutToast = @"^== ScanQrCodePage ==\n((?!-- toast).+\n)+\n";
 
-        static string Code(string network) => $"{network}?{Encoding.UTF8.GetBytes(network).Sum(b => b) & 0xff:X2}";
 
         static Phone Start(string storage = null, string device = null)
         {
@@ -43,7 +40,7 @@ namespace Priravex.Tests
             phone.Expect(ScannerWithoutToast);
             phone.Send("scan ABCD1234?00").Expect(BadCode);
             phone.Expect(ScannerWithoutToast);
-            var screen = phone.Send($"scan {Code("ABCD1234")};admin").Screen("^== NetworkPage");
+            var screen = phone.Send($"scan {Phone.Code("ABCD1234")};admin").Screen("^== NetworkPage");
             Assert.Matches("tab \"[^\"]+\" \\*\n.*tab \".*\n.*toolbar \"Security\".*\n.*toolbar \"Logo\"", screen);
             Assert.Contains("\"Network\":\"ABCD1234C\",\"IsAdmin\":true", File.ReadAllText(Path.Combine(phone.Storage, "profile.json")));
         }
@@ -52,7 +49,7 @@ namespace Priravex.Tests
         public void SuperadminGetsTheLampTabOnlyAndNoSavedProfile()
         {
             using var phone = Scanner();
-            var screen = phone.Send($"scan {Code("ABCD1234")};superadmin").Screen("^== NetworkPage");
+            var screen = phone.Send($"scan {Phone.Code("ABCD1234")};superadmin").Screen("^== NetworkPage");
             Assert.Single(Regex.Matches(screen, "tab \""));
             Assert.DoesNotContain("toolbar", screen);
             Assert.False(File.Exists(Path.Combine(phone.Storage, "profile.json")));
@@ -97,7 +94,7 @@ namespace Priravex.Tests
             using var phone = new Phone(Lamps).LogIn("ABCD1234");
             phone.Screen("^\\[\\d+\\] toolbar \"Security\"", 90);
             phone.Send("tap Security").Expect("== ScanQrCodePage");
-            phone.Send($"scan {Code("OTHERNET")}").Expect("== NetworkPage");
+            phone.Send($"scan {Phone.Code("OTHERNET")}").Expect("== NetworkPage");
         }
     }
 }

@@ -93,9 +93,15 @@ namespace Priravex.Tests
         {
             Expect("dialog: permission");
             Send("tap Allow").Send("tap btnConnexion").Expect("== ScanQrCodePage");
-            Send($"scan {network}?{Encoding.UTF8.GetBytes(network).Sum(b => b) & 0xff:X2}").Expect("== NetworkPage");
+            Send($"scan {Code(network)}").Expect("== NetworkPage");
             return this;
         }
+
+        // The network's QR code: its id, a separator and the checksum ScanQrCodePage computes.
+        public static string Code(string network) => $"{network}?{Encoding.UTF8.GetBytes(network).Sum(b => b) & 0xff:X2}";
+
+        // The first group of the pattern in a screen, e.g. the number of an element.
+        public static string Number(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
 
         public void Dispose()
         {

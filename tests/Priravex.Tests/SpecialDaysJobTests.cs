@@ -10,7 +10,6 @@ namespace Priravex.Tests
         static string Lamps(string days) => $@"[{{ ""name"": ""BLA-LED-00051"", ""address"": ""00:1A:7D:DA:80:51"", ""uuid"": ""6f1c2a40-8051-4c3e-9a51-0d2f8e7b1201"",
   ""network"": ""ABCD1234C"", ""id"": 32849, ""type"": ""X1"", ""firmware"": [2, 16], ""power"": 1, ""effect"": [32, 255, 0, 0, 0], ""groups"": [0, 0, 0, 0], ""specialDays"": [{days}] }}]";
 
-        static string N(string screen, string pattern) => Regex.Match(screen, pattern).Groups[1].Value;
 
         // Opens the lamp's calendar on its special days and waits for the pattern once they are read.
         static string Open(Phone phone, string pattern)
@@ -22,7 +21,7 @@ namespace Priravex.Tests
 
         // The row's action sheet item (1 the date, 2 to 5 the windows' starts and ends), then its picker's value, which closes it.
         static void Pick(Phone phone, string screen, int row, int item, string value) =>
-            phone.Send($"tap {N(screen, $@"\[(\d+)\] row {row}")}").Send($"tap {item}").Send($"set 1 {value}");
+            phone.Send($"tap {Phone.Number(screen, $@"\[(\d+)\] row {row}")}").Send($"tap {item}").Send($"set 1 {value}");
 
         [Fact]
         public void TwoDaysWithTheirWindowsAndEffectsAreSentReadBackAndDeleted()
@@ -38,12 +37,12 @@ namespace Priravex.Tests
             Pick(phone, page, 1, 5, "23:45");
             Pick(phone, page, 2, 1, "2027-03-06");
             Pick(phone, page, 2, 3, "12:00");
-            phone.Send("tap " + N(page, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("tap " + Phone.Number(page, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
             phone.Send("tap rbGreen").Screen(@"\[\d+\] RoundedBox 0 255 0");
-            phone.Send("tap " + N(page, @"row 2\n(?:.*\n)*?\s+\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("tap " + Phone.Number(page, @"row 2\n(?:.*\n)*?\s+\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
             phone.Send(@"tap ""Mode Animation""");
             var effects = phone.Screen("ColorAnimatedPage");
-            phone.Send("tap " + N(effects, @"\[(\d+)\] row \d+\n\s+Label ""Comet""")).Screen(@"\[\d+\] ImageButton ""Mode Animation""");
+            phone.Send("tap " + Phone.Number(effects, @"\[(\d+)\] row \d+\n\s+Label ""Comet""")).Screen(@"\[\d+\] ImageButton ""Mode Animation""");
             phone.Send("tap btnSync").Screen("dialog: loading");
             phone.Screen(@"\[\d+\] Button btnSync");
 
@@ -52,7 +51,7 @@ namespace Priravex.Tests
                 + @"""3/6/2027""\n.*""00:00 - 12:00""\n.*""00:00 - 00:00""\n.*ImageButton ""Mode Animation""");
 
             // The first day goes; the second, now after an empty slot, is still read.
-            phone.Send("tap " + N(page, @"\[(\d+)\] Button ""Supprimer""")).Screen("dialog: alert");
+            phone.Send("tap " + Phone.Number(page, @"\[(\d+)\] Button ""Supprimer""")).Screen("dialog: alert");
             phone.Send("tap OK").Screen(@"""1/16""");
             Assert.DoesNotContain("3/5/2027", Open(phone.Send("tap back"), @"""1/16""(\n.*)*""3/6/2027"""));
         }
