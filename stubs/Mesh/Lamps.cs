@@ -48,6 +48,8 @@ namespace Com.Csr.Mesh
             set { for (var k = 0; k < value.Length; k++) specialDays[k] = value[k].Select(v => (byte)v).ToArray(); }
         }
         public bool InRange { get; set; } = true;
+        // Seconds after the start at which the lamp goes out of range (0: it stays).
+        public int Leaves { get; set; }
         public int Rssi { get; set; } = -60;
         // Minutes the lamp's clock runs ahead of the phone's.
         public int Clock { get => (int)clock.TotalMinutes; set => clock = TimeSpan.FromMinutes(value); }
@@ -67,6 +69,8 @@ namespace Com.Csr.Mesh
             foreach (var lamp in All)
             {
                 lamp.shown = lamp.Look();
+                if (lamp.Leaves > 0)
+                    Loop.PostDelayed(() => lamp.InRange = false, lamp.Leaves * 1000L);
                 lock (BluetoothAdapter.Advertisers)
                     BluetoothAdapter.Advertisers.Add(lamp.Advert);
             }

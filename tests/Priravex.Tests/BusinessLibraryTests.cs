@@ -58,6 +58,14 @@ namespace Priravex.Tests
         }
 
         [Fact]
+        public void ScanResultsSortByLowestHopCountThenStrongestSignal()
+        {
+            var results = new System.Collections.Generic.List<ScanInfo> { new ScanInfo("far", -40, 1, 3), new ScanInfo("weak", -70, 2, 1), new ScanInfo("best", -40, 3, 1) };
+            results.Sort();
+            Assert.Equal(new[] { "best", "weak", "far" }, results.Select(r => r.m_uuid));
+        }
+
+        [Fact]
         public void InitXmlLoadsBothCatalogsAndEveryEffectParses()
         {
             Catalogs.InitXml();

@@ -59,7 +59,8 @@ namespace Priravex.Tests
 
             phone.Send("tap " + Phone.Number(effects, @"""Comet""\n\s+\[(\d+)\] Button"));
             var settings = phone.Screen("== EffectPage");
-            phone.Send("tap " + Phone.Number(settings, @"\[(\d+)\] StackLayout")).Screen(@"action sheet ""Colour""");
+            var sheet = phone.Send("tap " + Phone.Number(settings, @"\[(\d+)\] StackLayout")).Screen(@"action sheet ""Colour""");
+            Assert.Contains("\"Pink\"", sheet);
             phone.Send("tap Green").Send($"set {Phone.Number(settings, @"\[(\d+)\] Slider")} 100").Send("tap btnValidate").Expect("8042: on, effect 22 1 100 0 0");
             phone.Send("tap btnOnOff").Expect("8042: off");
 
@@ -78,6 +79,8 @@ namespace Priravex.Tests
             Assert.Contains("lvAnimationsView 7 rows", effects);
             Assert.Contains("\"Simple\"", effects);
             Assert.DoesNotContain("\"Aurora\"", effects);
+            // This lamp's own list: Comet goes out with its defaults, not with the other lamp's choice.
+            phone.Send("tap " + Phone.Number(effects, @"\[(\d+)\] row \d+\n\s+Label ""Comet""")).Expect("8041: on, effect 22 2 32 0 0");
         }
     }
 }

@@ -87,6 +87,16 @@ namespace Priravex.Tests
                 phone.Expect($"^lamp BLA-LED-000{id} 80{id}: off$");
         }
 
+        // BLA-23 goes out of range 40 s after the start: the presence check, once a minute, drops it.
+        [Fact]
+        public void ALampThatLeavesIsDroppedFromTheList()
+        {
+            using var phone = new Phone(Lamps.Replace("\"id\": 32803,", "\"id\": 32803, \"leaves\": 40,")).LogIn("LAMPS123");
+            phone.Screen(Listed, 90);
+            var list = phone.Screen("ListView devicesView 2 rows", 200);
+            Assert.DoesNotContain("BLA-23", list);
+        }
+
         [Fact]
         public void OnAWrongNetworkTheBridgeConnectsButTheSearchEndsWithNoLamp()
         {

@@ -71,11 +71,12 @@ namespace Priravex.Tests
         [InlineData(31, false)]
         [InlineData(-31, false)]
         [InlineData(null, false)]
-        public void SavedProfileOpensTheNetworkUnder30DaysElseIsDeleted(int? age, bool fresh)
+        [InlineData(null, false, "{\"Network\":\"ABCD")]
+        public void SavedProfileOpensTheNetworkUnder30DaysElseIsDeleted(int? age, bool fresh, string unreadable = "")
         {
             var storage = Directory.CreateTempSubdirectory("priravex").FullName;
             var profile = Path.Combine(storage, "profile.json");
-            File.WriteAllText(profile, age == null ? "" : $"{{\"Network\":\"ABCD1234C\",\"IsAdmin\":false,\"LastDateTime\":\"{DateTime.Now.AddDays(-age.Value):o}\"}}");
+            File.WriteAllText(profile, age == null ? unreadable : $"{{\"Network\":\"ABCD1234C\",\"IsAdmin\":false,\"LastDateTime\":\"{DateTime.Now.AddDays(-age.Value):o}\"}}");
             try
             {
                 using var phone = Start(storage);

@@ -154,9 +154,9 @@ namespace Priravex.Pages
                 // list even if a later reset fails.
                 await Tools.Tools.SaveFile ("devices.xml", _deviceNames);
 
-                // This call runs before the null check below, so it needs the LEDViewModel
-                // instance to exist.
-                LEDViewModel.GetInstance.LoadDevicesName ();
+                // Without a LEDViewModel instance there is nothing to refresh; the LED page loads
+                // the names when it appears.
+                LEDViewModel.GetInstance?.LoadDevicesName ();
                 if (LEDViewModel.GetInstance != null)
                 {
                     LEDViewModel.GetInstance.DiscoveredDevices = new ObservableCollection<DeviceViewModel> ();

@@ -20,9 +20,8 @@ namespace Priravex.Pages
 		Device device;
 		
 		/// <summary>
-		/// Shared by every instance of the page and filled only while empty, so the first page
-		/// opened decides which entry holds a copy of the running effect; later pages reuse that
-		/// list.
+		/// Shared with EffectPage and built again for each page, so the entry of the running effect
+		/// is a copy of the shown device's.
 		/// </summary>
 		public static List<Effect> Animations = new List<Effect>();
 		
@@ -31,8 +30,8 @@ namespace Priravex.Pages
 			InitializeComponent ();
 			this.device = device;
 			initializeControls ();
-			// Only the first construction builds the list; if InitListAnimations ran earlier, the
-			// running effect's state is not copied in.
+			// The list is emptied first, so entries of another device's page are not reused.
+			Animations.Clear ();
 			if (Animations.Count == 0) {
 				//conversion and identification Meta.Animations into device.Animations
 				Effect currentEffect = null;

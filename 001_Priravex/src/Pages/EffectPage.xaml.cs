@@ -380,7 +380,7 @@ namespace Priravex.Pages
                                 var actionSheetConfig = new Acr.UserDialogs.ActionSheetConfig()
                                      .SetTitle(parameter.Name).SetUseBottomSheet(false).SetCancel(null, null);
 
-                                for (int count = 0; count < colors.Count - 1; count++)
+                                for (int count = 0; count < colors.Count; count++)
                                 {
                                         // The loop variable is copied, so each entry's callback
                                         // keeps its own position instead of the final value of

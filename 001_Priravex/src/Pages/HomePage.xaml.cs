@@ -71,7 +71,7 @@ namespace Priravex.Pages
                 case TargetIdiom.Tablet:
                     // On tablets the security screen is pushed each time this page appears, so the
                     // connect button is only reached on phones.
-                    Task.Factory.StartNew(async () =>
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
                         await Navigation.PushAsync(new SecurityPage());
                     });
@@ -106,7 +106,13 @@ namespace Priravex.Pages
                 if (await rootFolder.CheckExistsAsync(Priravex.Constants.Constants.ProfileFileName) == ExistenceCheckResult.FileExists)
                 {
                     IFile file = await rootFolder.GetFileAsync(Priravex.Constants.Constants.ProfileFileName);
-                    Priravex.Class.Profile profileObjt = Newtonsoft.Json.JsonConvert.DeserializeObject<Priravex.Class.Profile>(await file.ReadAllTextAsync());
+                    Priravex.Class.Profile profileObjt = null;
+                    try
+                    {
+                        profileObjt = Newtonsoft.Json.JsonConvert.DeserializeObject<Priravex.Class.Profile>(await file.ReadAllTextAsync());
+                    }
+                    catch (Newtonsoft.Json.JsonException)
+                    { }
 
                     if (profileObjt != null)
                     {
@@ -151,9 +157,9 @@ namespace Priravex.Pages
                     }
                     else
                     {
-                        // A file that deserializes to null (for example empty text) is removed so
-                        // the next tap does not read it again, and the user must scan a new QR
-                        // code.
+                        // A file that deserializes to null (for example empty text) or does not
+                        // read as a profile (for example cut short) is removed so the next tap
+                        // does not read it again, and the user must scan a new QR code.
                         await file.DeleteAsync();
 
                         await Navigation.PushAsync(new ScanQrCodePage());

@@ -36,11 +36,18 @@ namespace Priravex.Pages
 
         ~ScanQrCodePage()
         {
-            zxingView.IsTorchOn = false;
-            zxingView.IsScanning = false;
-            zxingView.IsEnabled = false;
-            slScanner.Children.Remove(zxingView);
-            zxingView = null;
+            // The finalizer thread is not the UI thread, and a page that never appeared has no
+            // scanner.
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+            {
+                if (zxingView == null)
+                    return;
+                zxingView.IsTorchOn = false;
+                zxingView.IsScanning = false;
+                zxingView.IsEnabled = false;
+                slScanner.Children.Remove(zxingView);
+                zxingView = null;
+            });
         }
 
         protected override void OnAppearing()

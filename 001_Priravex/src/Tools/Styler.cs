@@ -118,7 +118,7 @@ namespace Priravex.Tools
         {
             if (viewStyle.HasFlag(viewStyle.LightGray))
             {
-                view.BackgroundColor = Color.FromHex(BusinessLibrary.ColorPreset.ColorAccent);
+                view.BackgroundColor = Color.FromHex(BusinessLibrary.ColorPreset.Background);
             }
             if (viewStyle.HasFlag(viewStyle.Transparent))
             {

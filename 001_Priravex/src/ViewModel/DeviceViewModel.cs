@@ -280,9 +280,9 @@ namespace Priravex.ViewModel
             this._colorStatusReceived = false;
             _showAnimButton = false;
             _showColorButton = true;
-            // New lamps start as OFF until a status arrives; this also sets the initial power
-            // icon.
-            PowerState = (byte)PowerMode.OFF;
+            // The device keeps its power state (OFF until a status arrives); this also sets the
+            // initial power icon.
+            PowerState = _device.PowerState;
 
             CommandPower = new Command(() =>
             {

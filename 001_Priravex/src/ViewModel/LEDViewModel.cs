@@ -51,7 +51,7 @@ namespace Priravex.ViewModel
             }
         }
 
-        private ObservableCollection<DeviceViewModel> _discoveredDevicesGateway;
+        private ObservableCollection<DeviceViewModel> _discoveredDevicesGateway = new ObservableCollection<DeviceViewModel>();
         public ObservableCollection<DeviceViewModel> DiscoveredDevicesGateway
         {
             get { return _discoveredDevicesGateway; }
@@ -77,7 +77,7 @@ namespace Priravex.ViewModel
 
         private readonly object syncLock = new object();
         private bool m_isTaskStarted = false;
-        private bool m_isApplicationStarted = false;
+        private bool m_isApplicationStarted = true;
         private Mutex _threadMutex = new Mutex();
         private Dictionary<string, string> _deviceNames = new Dictionary<string, string>();
         private bool _checkAllDevices;
@@ -304,9 +304,14 @@ namespace Priravex.ViewModel
         {
             try
             {
-                if (_discoveredDevicesTmp.FirstOrDefault(d => d.DeviceId == e.Device.DeviceId) == null)
+                // Under the lock, so the presence check does not compare or replace the list
+                // meanwhile.
+                lock (syncLock)
                 {
-                    _discoveredDevicesTmp.Add((SingleDevice)e.Device);
+                    if (_discoveredDevicesTmp.FirstOrDefault(d => d.DeviceId == e.Device.DeviceId) == null)
+                    {
+                        _discoveredDevicesTmp.Add((SingleDevice)e.Device);
+                    }
                 }
 
                 bool deviceExist = false;
@@ -836,7 +841,10 @@ namespace Priravex.ViewModel
                 UserDialogs.Instance.ShowSuccess(LocalizedStrings.ledPage_connectingToBluetoothSuccess, 2000);
 
                 DependencyService.Get<IMeshModelApi>().SetDeviceDiscoveryFilterEnabled(true);
+                // Removed first, so a later connection does not add them again.
+                DependencyService.Get<IMeshModelApi>().onDiscoverNewDevice -= onDiscoverNewDevice;
                 DependencyService.Get<IMeshModelApi>().onDiscoverNewDevice += onDiscoverNewDevice;
+                DependencyService.Get<IMeshModelApi>().onDiscoverAppearedDevice -= onDeviceAppearance;
                 DependencyService.Get<IMeshModelApi>().onDiscoverAppearedDevice += onDeviceAppearance;
 
                 pd = UserDialogs.Instance.Loading(LocalizedStrings.ledPage_devicesSearch, null, null, true);

@@ -23,6 +23,7 @@ namespace Priravex.ViewModel
         private Timer _timerDateTimeRequest;
         public Device Device;
         private Timer _timerSpecialDaysRequest;
+        private Timer _timerLoadingTimeOut;
 
         private string _dateToday;
         private string _noSpecialDays;
@@ -129,6 +130,7 @@ namespace Priravex.ViewModel
 
             Synchronization = new Command(async () =>
             {
+                _timerLoadingTimeOut?.Dispose();
                 IsLoading = true;
 
                 // delete the existing special days
@@ -181,6 +183,7 @@ namespace Priravex.ViewModel
 
                 if (isOk)
                 {
+                    _timerLoadingTimeOut?.Dispose();
                     IsLoading = true;
                     // The device model, the mesh device and the shared list are each cleared, so
                     // all three stay consistent.
@@ -258,8 +261,9 @@ namespace Priravex.ViewModel
         {
             IsLoading = true;
 
-            // Safety timeout: loading is hidden after 30 s even if the response chain stalls.
-            new Timer(state =>
+            // Safety timeout: loading is hidden after 30 s even if the response chain stalls, unless
+            // a synchronization or deletion has started since.
+            _timerLoadingTimeOut = new Timer(state =>
             {
                 IsLoading = false;
             }, null, 30000, 0);

@@ -460,10 +460,10 @@ namespace Priravex.ViewModel
             DateToday = currentDate.ToString("d") + currentDate.ToString(" - dddd - HH:mm");
 
             // Polling of the device clock stops once CheckDateTime accepts the received time.
-            // Until then, StartTimer keeps requesting it every 10 s.
+            // Until then, StartTimer keeps requesting it every 10 s. The weekly retry goes on.
             if (result)
             {
-                StopTimer();
+                _timerDateTimeRequest.Dispose();
             }
         }
 
@@ -514,11 +514,13 @@ namespace Priravex.ViewModel
                         MeshHelper.GetWeeklyTimeRangeRequest(_currentDevice.DeviceId, (byte)_currentIndexDayToThreat);
 
                         // Retries the same day once after 6000 ms if no response comes.
+                        // The timer is disposed before the request, so an answer that stores the
+                        // next day's timer keeps it.
                         _timerWeeklyRequest = new Timer(async state =>
                         {
+                            _timerWeeklyRequest.Dispose();
                             MeshHelper.GetWeeklyTimeRangeRequest(_currentDevice.DeviceId, (byte)_currentIndexDayToThreat);
                             await Task.Delay(500);
-                            _timerWeeklyRequest.Dispose();
 
                         }, null, 6000, 0);
 

@@ -167,8 +167,8 @@ namespace Priravex.BusinessLibrary.Devices
         public int AddGroupToDevice(int _device_id, int _index, int _group_id)
         {
             int ret = -1;
-            var device = m_devices_map[_device_id];
-            if (device.BelongToGroup(_group_id))
+            var device = (SingleDevice)GetSingleDevice(_device_id);
+            if (device != null && device.BelongToGroup(_group_id))
             {
                 return ret;
             }
@@ -191,7 +191,7 @@ namespace Priravex.BusinessLibrary.Devices
 
         public void RemoveGroupToDevice(int _device_id, int _group_id)
         {
-            var device = m_devices_map[_device_id];
+            var device = (SingleDevice)GetSingleDevice(_device_id);
             if(device != null)
             {
                 device.RemoveGroup(_group_id);

@@ -48,11 +48,11 @@ namespace Priravex.BusinessLibrary.Devices
         public int CompareTo(ScanInfo _info)
         {
             //reversed compare, 1st lowest TTL, 2nd highest RSSI
-            if (m_ttl > _info.m_ttl)
+            if (m_ttl < _info.m_ttl)
             {
                 return -1;
             }
-            else if (m_ttl < _info.m_ttl)
+            else if (m_ttl > _info.m_ttl)
             {
                 return 1;
             }

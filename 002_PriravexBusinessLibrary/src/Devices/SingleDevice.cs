@@ -79,7 +79,7 @@ namespace Priravex.BusinessLibrary.Devices
                 }
             }
 
-            if(ret != -1)
+            if(m_groups.ContainsValue(id))
             {
                 m_groups.Remove(ret);
             }

@@ -232,7 +232,7 @@ namespace Priravex.BusinessLibrary.Mesh
                 offset,
                 days,
                 (byte)(offset+1),
-                (byte)0x00,
+                days,
                 (byte)0x00
             };
             SendTransparent(device_id, array);

@@ -26,7 +26,7 @@ namespace Priravex.BusinessLibrary.Animation.Meta
 		/// </summary>
 		public bool CanBeConfigured {
 			get {
-                return parameters.ToList().Exists(item => item.Type != "none");
+                return parameters.ToList().Exists(item => item != null && item.Type != "none");
 			}
 		}
 
