@@ -44,9 +44,9 @@ namespace Priravex.Droid.CustomDialogs
         return;
 
       args.Handled = true;
-      // Together with Dismiss, back invokes the Cancel action twice.
+      // base.Dismiss, so back invokes the Cancel action once.
       this.Config?.Cancel?.Action?.Invoke();
-      this.Dismiss();
+      base.Dismiss();
     }
   }
 }

@@ -47,8 +47,8 @@ namespace Priravex.Droid.CustomDialogs
 
       args.Handled = true;
       this.Config?.Cancel?.Action?.Invoke();
-      // Cancel runs here and runs again inside Dismiss, so a back press invokes it twice.
-      this.Dismiss();
+      // Cancel runs here and base.Dismiss does not run it again, so a back press invokes it once.
+      base.Dismiss();
     }
   }
 }
