@@ -89,9 +89,8 @@ namespace Priravex.Droid.Mesh
 
         // The next device id must be set before association starts so the new lamp receives it.
         m_activity.m_meshService.SetNextDeviceId(nextDeviceId);
-        // The authorization code passed to the mesh service is always 0, whatever the caller
-        // supplied.
-        m_activity.m_meshService.AssociateDevice(uuidHash, 0, authorizationCodeKnown);
+        // The caller's authorization code is passed on to the mesh service.
+        m_activity.m_meshService.AssociateDevice(uuidHash, authorizationCode, authorizationCodeKnown);
         }
 
         public void SetDeviceDiscoveryFilterEnabled(bool enabled)
