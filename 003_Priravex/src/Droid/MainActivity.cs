@@ -475,7 +475,7 @@ namespace Priravex.Droid
             // Runs after success and failure alike, so the GATT link is dropped and mesh scanning
             // is started again in both cases.
             await Task.Delay(2000);
-            m_gattDevice.Disconnect();
+            m_gattDevice?.Disconnect();
             StartScanBLE();
             await Task.Delay(2000);
             selectedCharacteristic = null;
