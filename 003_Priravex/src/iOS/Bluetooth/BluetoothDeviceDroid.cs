@@ -23,8 +23,8 @@ namespace Priravex.iOS.Bluetooth
     }
 
     /// <summary>
-    /// Only this constructor sets _peripheral, so Name throws on a device built with the other
-    /// constructor.
+    /// Only this constructor sets _peripheral; a device built with the other constructor has none,
+    /// and Name gives the name it was built with.
     /// </summary>
     public BluetoothDeviceDroid(Android.Bluetooth.BluetoothDevice peripheral)
     {
@@ -44,7 +44,7 @@ namespace Priravex.iOS.Bluetooth
     {
       get 
       {
-        return _peripheral.Name;
+        return _peripheral?.Name ?? _name;
       }
     }
 
