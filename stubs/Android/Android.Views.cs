@@ -1,6 +1,7 @@
 // Stand-in for Android.Views, Android.Widget, Android.Graphics and Android.Util: plain views, drawables, bitmaps and Log.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -74,6 +75,9 @@ namespace Android.Views
         public int Id { get; set; }
         public int Left { get; set; }
         public int Top { get; set; }
+        // Pixels, as the layout gives them (ViewRenderer lays its control out over the element).
+        public int Width { get; set; }
+        public int Height { get; set; }
         public bool Focusable { get; set; }
         public bool Clickable { get; set; }
         public Java.Lang.Object Tag { get; set; }
@@ -313,7 +317,12 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
-    public abstract class Drawable : Java.Lang.Object { }
+    // The intrinsic size is in pixels, -1 when the drawable has none; a view measures to its background's.
+    public abstract class Drawable : Java.Lang.Object
+    {
+        public virtual int IntrinsicWidth => -1;
+        public virtual int IntrinsicHeight => -1;
+    }
 
     public class BitmapDrawable : Drawable
     {
@@ -323,6 +332,8 @@ namespace Android.Graphics.Drawables
         }
 
         public Bitmap Bitmap { get; }
+        public override int IntrinsicWidth => Bitmap.Width;
+        public override int IntrinsicHeight => Bitmap.Height;
     }
 
     public class LayerDrawable : Drawable
@@ -338,6 +349,9 @@ namespace Android.Graphics.Drawables
 
         public Drawable GetDrawable(int index) => layers[index];
 
+        public override int IntrinsicWidth => layers.Max(l => l.IntrinsicWidth);
+        public override int IntrinsicHeight => layers.Max(l => l.IntrinsicHeight);
+
         public void SetLayerInset(int index, int l, int t, int r, int b) => insets[index] = new[] { l, t, r, b };
     }
 
@@ -350,12 +364,14 @@ namespace Android.Graphics.Drawables
 
         public Shape Shape { get; }
         public Paint Paint { get; } = new Paint();
-        public int IntrinsicWidth { get; private set; }
-        public int IntrinsicHeight { get; private set; }
+        int width, height;
 
-        public void SetIntrinsicWidth(int width) => IntrinsicWidth = width;
+        public override int IntrinsicWidth => width;
+        public override int IntrinsicHeight => height;
 
-        public void SetIntrinsicHeight(int height) => IntrinsicHeight = height;
+        public void SetIntrinsicWidth(int width) => this.width = width;
+
+        public void SetIntrinsicHeight(int height) => this.height = height;
     }
 
     public class GradientDrawable : Drawable

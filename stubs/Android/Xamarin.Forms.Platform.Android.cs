@@ -129,7 +129,13 @@ namespace Xamarin.Forms
 
             public void QuitApplication() => (Forms.Context as Activity)?.Finish();
 
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
+            // The renderer's desired size in pixels, in units.
+            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
+            {
+                var density = Context.Resources.DisplayMetrics.Density;
+                var size = (Context as FormsAppCompatActivity)?.Platform?.GetRenderer(view)?.GetDesiredSize() ?? Size.Zero;
+                return new SizeRequest(new Size(size.Width / density, size.Height / density));
+            }
         }
     }
 
@@ -187,6 +193,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         VisualElement Element { get; }
         void SetElement(VisualElement element);
+        Size GetDesiredSize();
     }
 
     public class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
@@ -211,13 +218,24 @@ namespace Xamarin.Forms.Platform.Android
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
+
+        public virtual Size GetDesiredSize() => Size.Zero;
     }
 
     public class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
     {
         public TNativeView Control { get; private set; }
 
-        protected void SetNativeControl(TNativeView control) => Control = control;
+        // The control is laid out over the whole element, in pixels, and measures to its background.
+        protected void SetNativeControl(TNativeView control)
+        {
+            Control = control;
+            void Lay() => (control.Width, control.Height) = ((int)(Element.Width * Resources.DisplayMetrics.Density), (int)(Element.Height * Resources.DisplayMetrics.Density));
+            Lay();
+            Element.SizeChanged += (s, e) => Lay();
+        }
+
+        public override Size GetDesiredSize() => new Size(Math.Max(0, Control?.Background?.IntrinsicWidth ?? 0), Math.Max(0, Control?.Background?.IntrinsicHeight ?? 0));
     }
 
     public class ImageRenderer : ViewRenderer<Image, ImageView>
