@@ -43,6 +43,20 @@ namespace Priravex.Tests
             Assert.Throws<XunitException>(() => phone.Screen(@"""Group 1""\n.*power_on\.png", 7));
         }
 
+        // A tablet stretches the wheel's 900-pixel bitmap over a 1600-pixel view; its right part is wheel too.
+        [Fact]
+        public void TheWheelTakesATouchOnItsRightPartOnATablet()
+        {
+            using var phone = new Phone($"[{Lamp("51", "X1", 16, "32, 255, 0, 0, 0")}]", device: "tablet");
+            phone.Expect("dialog: permission");
+            phone.Send("tap Allow").Screen(@"^\[1\] Entry");
+            var list = phone.Send("type 1 ABCD1234").Send("tap btnValidate").Screen(@"devicesView 1 rows(\n.*)*\[\d+\] RoundedBox", 90);
+            phone.Send("tap " + Phone.Number(list, @"\[(\d+)\] RoundedBox")).Screen("ColorFixePage");
+            phone.Send("hold rbCustomColor");
+            var wheel = phone.Screen("== ColorWheelPage");
+            phone.Send($"touch {Phone.Number(wheel, @"\[(\d+)\] ColorWheel")} 1200 450").Screen("R:255 V:255 B:255");
+        }
+
         // An X1 lamp whose firmware minor (12) is below Aurora's version (16), and a V2 lamp running an effect.
         [Fact]
         public void EffectsFitTheLampAndGoOutWithDefaultsOrChosenValues()

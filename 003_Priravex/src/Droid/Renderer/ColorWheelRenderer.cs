@@ -22,8 +22,8 @@ namespace Priravex.Droid.Renderer
     public class ColorWheelRenderer : ViewRenderer<ColorWheel, ImageView>
     {
         /// <summary>
-        /// Cursor sizes are in pixels for a 900-pixel-wide bitmap and are scaled to the real bitmap
-        /// width.
+        /// Cursor sizes are in pixels for a 900-pixel-wide wheel and are scaled to the real width of
+        /// the wheel view.
         /// </summary>
         const int cursorSize = 160;
         const int cursorStrokesSize = cursorSize + 2;
@@ -44,14 +44,14 @@ namespace Priravex.Droid.Renderer
                 {
 					var colorWheelBitmap = (colorwheelDrawableLayered.GetDrawable(0) as BitmapDrawable).Bitmap;
 
-					var x = (int)(args.Event.GetX() - (sender as ImageView).Left);
-					var y = (int)(args.Event.GetY() - (sender as ImageView).Top);
+					var x = (int)args.Event.GetX();
+					var y = (int)args.Event.GetY();
 
-					// Points outside the bitmap are ignored, so GetPixel never gets an
-					// out-of-range coordinate.
-					if (x < colorWheelBitmap.Width && y < colorWheelBitmap.Height && x >= 0 && y >= 0)
+					// Points outside the view are ignored, so GetPixel, which scales the view's
+					// point to the stretched bitmap, never gets an out-of-range coordinate.
+					if (x < colorwheelview.Width && y < colorwheelview.Height && x >= 0 && y >= 0)
                     {
-						var pixel = colorWheelBitmap.GetPixel(x, y);
+						var pixel = colorWheelBitmap.GetPixel(x * colorWheelBitmap.Width / colorwheelview.Width, y * colorWheelBitmap.Height / colorwheelview.Height);
 						var color = Xamarin.Forms.Color.FromRgb(Android.Graphics.Color.GetRedComponent(pixel), Android.Graphics.Color.GetGreenComponent(pixel), Android.Graphics.Color.GetBlueComponent(pixel));
 
                         // A pure black pixel is never reported to the ColorWheel as a colour.
@@ -73,17 +73,17 @@ namespace Priravex.Droid.Renderer
                             circle2.Paint.Color = Android.Graphics.Color.Black;
                             circle2.Paint.StrokeWidth = 2;
 
-                            // On a 450-wide bitmap the cursor is 160*450/900 = 80 px and the
+                            // On a 450-wide view the cursor is 160*450/900 = 80 px and the
                             // outline is 162*450/900 = 81 px.
-                            int newCursorSize = (int)(cursorSize * colorWheelBitmap.Width / (float)normalWidthColorWheelBitmap);
-                            int newCusorStrokesSize = (int)(cursorStrokesSize * colorWheelBitmap.Width / (float)normalWidthColorWheelBitmap);
+                            int newCursorSize = (int)(cursorSize * colorwheelview.Width / (float)normalWidthColorWheelBitmap);
+                            int newCusorStrokesSize = (int)(cursorStrokesSize * colorwheelview.Width / (float)normalWidthColorWheelBitmap);
 							// The layer order is wheel, outline, fill. The insets below use
 							// indices 1 and 2 and depend on this order.
 							colorwheelDrawableLayered = new LayerDrawable(new Drawable[] { colorWheelDrawable, circle2, circle });
                             // Insets from the four edges centre a square of the given size on (x,
                             // y). The >> 1 halves the size.
-                            colorwheelDrawableLayered.SetLayerInset(1, x - (newCusorStrokesSize >> 1), y - (newCusorStrokesSize >> 1), colorWheelBitmap.Width - x - (newCusorStrokesSize >> 1), colorWheelBitmap.Height - y - (newCusorStrokesSize >> 1));
-							colorwheelDrawableLayered.SetLayerInset(2, x - (newCursorSize >> 1), y - (newCursorSize >> 1), colorWheelBitmap.Width - x - (newCursorSize >> 1), colorWheelBitmap.Height - y - (newCursorSize >> 1));
+                            colorwheelDrawableLayered.SetLayerInset(1, x - (newCusorStrokesSize >> 1), y - (newCusorStrokesSize >> 1), colorwheelview.Width - x - (newCusorStrokesSize >> 1), colorwheelview.Height - y - (newCusorStrokesSize >> 1));
+							colorwheelDrawableLayered.SetLayerInset(2, x - (newCursorSize >> 1), y - (newCursorSize >> 1), colorwheelview.Width - x - (newCursorSize >> 1), colorwheelview.Height - y - (newCursorSize >> 1));
 
 							colorwheelview.SetBackground(colorwheelDrawableLayered);
 
